@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ReuseObject : MonoBehaviour {
+
+	public virtual void Recycle() {
+	}
+
+	public virtual void Invalidate() {
+	}
+}
