@@ -92,7 +92,7 @@ public class CoinGenerator : MonoBehaviour {
     if (!sCanGenerate) { return; }
 
     EL_InputManager.Touch touch = new EL_InputManager.Touch();
-    if(EL_InputManager.GetTouch(ref touch)) {
+    if(EL_InputManager.GetTouch(out touch)) {
       if (!IsTouchArea(touch.position)) return;
 
       // メニューが無い場合は取得する

@@ -66,7 +66,7 @@ public class Dialog_Tutorial : ELEZ_Menu
         EL_InputManager.Touch tTouch = new EL_InputManager.Touch();
         if (mSeconds >= TAP_WAIT_SECONDS)
         {
-            if (EL_InputManager.GetTouch(ref tTouch))
+            if (EL_InputManager.GetTouch(out tTouch))
             {
                 if (tTouch.phase == TouchPhase.Began)
                 {

@@ -154,8 +154,8 @@ public class GetAreaController : MonoBehaviour
         }
 
         // Five seconds after the first coin of a combo, the combo is paid as bonus coins and
-        // reset; with no combo GenerateBonusCoins receives 0.
-        if ((CoinGetEffectInterval <= lCoinCount))
+        // reset.
+        if ((mCurrentGetCount != 0) && (CoinGetEffectInterval <= lCoinCount))
         {
             if (mMenuMain == null)
             {
@@ -248,35 +248,35 @@ public class GetAreaController : MonoBehaviour
                 // 豊穣の女神 → 020カオス
                 case COINTYPE_POSTFIX_GODDESS:
                     {
-                        Gimmicks.AddGimmickCount(ItemType.CHAOS);
+                        Gimmicks.AddGimmickCount(Gimmicks.GODDESS);
                         break;
                     }
 
                 // ファントムオペラ → 021死神の行進
                 case COINTYPE_POSTFIX_PHANTOM:
                     {
-                        Gimmicks.AddGimmickCount(ItemType.READING);
+                        Gimmicks.AddGimmickCount(Gimmicks.PHANTOM);
                         break;
                     }
 
                 // シャンデリア → 018ネコ
                 case COINTYPE_POSTFIX_BOMB:
                     {
-                        Gimmicks.AddGimmickCount(ItemType.BOMB);
+                        Gimmicks.AddGimmickCount(Gimmicks.CHANDELIER);
                         break;
                     }
 
                 // 獅子の召喚 → 019ライオン
                 case COINTYPE_POSTFIX_LION:
                     {
-                        Gimmicks.AddGimmickCount(ItemType.LION);
+                        Gimmicks.AddGimmickCount(Gimmicks.LION);
                         break;
                     }
 
                 // 神の守護 → 017壁
                 case COINTYPE_POSTFIX_WALL:
                     {
-                        Gimmicks.AddGimmickCount(ItemType.WALL);
+                        Gimmicks.AddGimmickCount(Gimmicks.WALL);
                         break;
                     }
             }
@@ -335,7 +335,7 @@ public class GetAreaController : MonoBehaviour
     {
         int lResult = iDialog.GetResult();
 
-        if (lResult == (int)DialogResult.OK)
+        if (lResult == (int)UI_Manager.DIALOG_OK)
         {
             PlayCoin.Set(0);
             PlayCoin.AddGoldIngot(COIN_NORMAL_VALUE);

@@ -22,13 +22,14 @@ public class GimmickParts_GoddessSphere : MonoBehaviour
 		mElapesedTime = System.DateTime.Now;
 		mIsStop = false;
 		
-		// Only the first sphere shows at start; the rest stay hidden until the cycle reaches them.
+		// Only the sphere of the pattern's first code shows at start; the rest stay hidden until the
+		// cycle reaches them.
 		for (int index = 0; index < Spheres.Length; index++)
 		{
 			Spheres[ index ].gameObject.SetActiveRecursively( false );
 		}
 		
-		Spheres[ 0 ].gameObject.SetActiveRecursively( true );
+		Spheres[ SphereCode[ 0 ] ].gameObject.SetActiveRecursively( true );
 	}
 	
 	

@@ -76,7 +76,7 @@ public class Gimmick_CoinShower : MonoBehaviour
 			{
 				// Running out of pooled coins abandons the rest of this round, and the round still
 				// counts as done below.
-				return;
+				break;
 			}
 			
 			// 出力位置適用、回転適用

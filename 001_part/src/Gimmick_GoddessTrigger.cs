@@ -392,18 +392,18 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 	{
 		switch( iEffectCode )
 		{
-		case Goddess.EVENT_EMPTY:
+		case Gimmick_Goddess.SPHERE_NONE:
 			break;
-		case Goddess.EVENT_COINS:
+		case Gimmick_Goddess.SPHERE_COIN:
 			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_COIN );
 			break;
-		case Goddess.EVENT_SPECIAL:
+		case Gimmick_Goddess.SPHERE_SPCEIAL:
 			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_SPECIAL );
 			break;
-		case Goddess.EVENT_TREASURES:
+		case Gimmick_Goddess.SPHERE_TREASURE:
 			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_TREASURE );
 			break;
-		case Goddess.EVENT_STORY:
+		case Gimmick_Goddess.SPHERE_STORY:
 			sIsStoryLotteried	= true;
 			// Update is held off until the story scene has been started.
 			enabled	= false;
@@ -456,7 +456,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		mCurrentLotteryInformation	= GoddessLotteries.GetLottery( aLotteryUid );
 		
 		if( mCurrentLotteryInformation == null ){
-			mLotteryResult = Goddess.EVENT_EMPTY;
+			mLotteryResult = Gimmick_Goddess.SPHERE_NONE;
 		}else{
 			//抽選リストを生成
 			GenerateLotteryArray( mCurrentLotteryInformation );
@@ -469,21 +469,21 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		
 		// check debug shortcut.
 		if( name == DEBUG_STORY ){
-			mLotteryResult = Goddess.EVENT_STORY;
+			mLotteryResult = Gimmick_Goddess.SPHERE_STORY;
 		}else if( name == DEBUG_TREASURE ){
-			mLotteryResult = Goddess.EVENT_TREASURES;
+			mLotteryResult = Gimmick_Goddess.SPHERE_TREASURE;
 		}else if( name == DEBUG_COIN ){
-			mLotteryResult = Goddess.EVENT_COINS;
+			mLotteryResult = Gimmick_Goddess.SPHERE_COIN;
 		}else if( name == DEBUG_SPECIAL ){
-			mLotteryResult = Goddess.EVENT_SPECIAL;
+			mLotteryResult = Gimmick_Goddess.SPHERE_SPCEIAL;
 		}
 		
 		// Until the tutorial is finished, every lottery is a miss.
 		if( Tutorial.IsFinish() == false )
-			mLotteryResult	= Goddess.EVENT_EMPTY;
+			mLotteryResult	= Gimmick_Goddess.SPHERE_NONE;
 		
 		// A story draw advances the stage instead of counting as a lottery.
-		if( mLotteryResult != Goddess.EVENT_STORY ){
+		if( mLotteryResult != Gimmick_Goddess.SPHERE_STORY ){
 			StagesManager.AddLotteryCount();
 		}else{
 			StagesManager.UpdateStageState();
@@ -498,7 +498,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			mLotteryArray = new int[1];
 			return;
 		}
-		else if( iLottery.LotteryCount < iLottery.Coin+iLottery.Story+iLottery.Treasure )
+		else if( iLottery.LotteryCount < iLottery.Coin+iLottery.Story+iLottery.Treasure+iLottery.SpecialCoin )
 		{
 			Debug.LogError( "GoddessLottery iLottery is Invalid." );
 			mLotteryArray = new int[1];
@@ -513,27 +513,27 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		
 		for( int i = 0; i < iLottery.Story; ++i, ++aPos )
 		{
-			mLotteryArray[ aPos ] = Goddess.EVENT_STORY;
+			mLotteryArray[ aPos ] = Gimmick_Goddess.SPHERE_STORY;
 		}
 		
 		for( int i = 0; i < iLottery.Treasure; ++i, ++aPos )
 		{
-			mLotteryArray[ aPos ] = Goddess.EVENT_TREASURES;
+			mLotteryArray[ aPos ] = Gimmick_Goddess.SPHERE_TREASURE;
 		}
 		
 		for( int i = 0; i < iLottery.Coin; ++i, ++aPos )
 		{
-			mLotteryArray[ aPos ] = Goddess.EVENT_COINS;
+			mLotteryArray[ aPos ] = Gimmick_Goddess.SPHERE_COIN;
 		}
 		
 		for( int i = 0; i < iLottery.SpecialCoin; ++i, ++aPos )
 		{
-			mLotteryArray[ aPos ] = Goddess.EVENT_SPECIAL;
+			mLotteryArray[ aPos ] = Gimmick_Goddess.SPHERE_SPCEIAL;
 		}
 		
 		for( ; aPos < mLotteryArray.Length; ++aPos )
 		{
-			mLotteryArray[ aPos ] = Goddess.EVENT_EMPTY;
+			mLotteryArray[ aPos ] = Gimmick_Goddess.SPHERE_NONE;
 		}
 	}
 	
@@ -541,13 +541,13 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 	{
 		// Once the lottery limit is reached, the story event is always returned.
 		if( iLotteryLimit <= iLotteriedCount ){
-			return Goddess.EVENT_STORY;
+			return Gimmick_Goddess.SPHERE_STORY;
 		}
 		
 		int aResult = iLotteryArray[ Random.Range( 0, iLotteryArray.Length ) ];
 		
 		// In power-up mode an empty draw is drawn a second time.
-		if( sIsPowerUp && aResult == Goddess.EVENT_EMPTY ) {
+		if( sIsPowerUp && aResult == Gimmick_Goddess.SPHERE_NONE ) {
 			
 			aResult = iLotteryArray[ Random.Range( 0, iLotteryArray.Length ) ];
 		}

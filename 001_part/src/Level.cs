@@ -49,9 +49,8 @@ public class Level : EL_XMLImportSingleton<Level>
 	/// <summary>必要な経験値を取得する</summary>
 	public static int GetCostExp( int iCurrentLevel )
 	{
-		// Levels missing from the table fall back to the entry whose ID equals the table length
-		// minus 1; that only works if the IDs run 0..n-1.
-		return sLevelNormaMap.ContainsKey( iCurrentLevel ) ? sLevelNormaMap[ iCurrentLevel ].Exp : sLevelNormaMap[ sLevelNormas.Length - 1 ].Exp;
+		// Levels missing from the table fall back to the table's last entry.
+		return sLevelNormaMap.ContainsKey( iCurrentLevel ) ? sLevelNormaMap[ iCurrentLevel ].Exp : sLevelNormas[ sLevelNormas.Length - 1 ].Exp;
 	}
 
 	/// <summary>レベル上昇</summary>

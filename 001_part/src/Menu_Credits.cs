@@ -55,11 +55,10 @@ public class Menu_Credits : ELEZ_Menu
 		
 		UI_Area area = Scroll.GetComponent< UI_Area >();
 		// When the bottom of the content has passed the top half of the reference resolution, it
-		// wraps back below the screen. The reset uses Screen.height while the test uses the
-		// reference resolution.
+		// wraps back below the screen; both use the reference resolution.
 		if( pos.y - area.Size.y > UI_Manager.BASED_RESOLUTION.y * 0.5f )
 		{
-			pos.y = - ( Screen.height * 0.5f );
+			pos.y = - ( UI_Manager.BASED_RESOLUTION.y * 0.5f );
 		}
 		
 		Scroll.localPosition = pos;

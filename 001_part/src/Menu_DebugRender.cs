@@ -4,7 +4,7 @@ using UnityEngine;
 /// Debug overlay: per-frame timing over a window of UpdateFrameSpan frames, plus a running count of
 /// coins generated and coins still on the stage.
 /// </summary>
-public class Menu_DebugRender : GARRILIX_Menu
+public class Menu_DebugRender : ELEZ_Menu
 {
     public int UpdateFrameSpan;
     //描画FPS固定値

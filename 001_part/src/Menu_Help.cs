@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// ヘルプメニュー
 /// </summary>
-public class Menu_Help : GARRILIX_Menu
+public class Menu_Help : ELEZ_Menu
 {
     /// <summary>
     /// ヘルプ見出し文字列のフォーマット
@@ -96,7 +96,7 @@ public class Menu_Help : GARRILIX_Menu
     /// ボタン押下処理
     /// </summary>
     /// <param name="iButton">アクションを起こしたボタンのスクリプト</param>
-    public override void OnButtonPressed(GARRILIX_ButtonAction iButton)
+    public override void OnButtonPressed(ELEZ_ButtonAction iButton)
     {
         // 終了ﾎﾞﾀﾝである場合
         if (iButton.name == "Button_Back")

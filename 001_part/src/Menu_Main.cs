@@ -5,7 +5,7 @@ using UnityEngine;
 /// Main HUD: polls coin, wait, level, lottery, gold-ingot and item state each frame, slides the
 /// button bar and drives the tutorial start.
 /// </summary>
-public class Menu_Main : GARRILIX_Menu
+public class Menu_Main : ELEZ_Menu
 {
     /// <summary>自動隠蔽:ステータスメニュー出現時から隠蔽開始までの秒数</summary>
     private const float AutoCloseMenu = 3.0f;
@@ -57,7 +57,7 @@ public class Menu_Main : GARRILIX_Menu
     /// <summary>レベル表示用テキスト</summary>
     public SpriteText LevelText;
     /// <summary>レベルゲージ表示用ゲージ</summary>
-    public GARRILIX_Gauge LevelGauge;
+    public ELEZ_Gauge LevelGauge;
 
     /// <summary>硬貨が無い時の強調エフェクトへの参照</summary>
     private Transform mNoCoinEffect;
@@ -192,7 +192,7 @@ public class Menu_Main : GARRILIX_Menu
     }
 
     //　メニュー閉じる直後
-    protected override void OnDismiss(GARRILIX_Menu iMenu)
+    protected override void OnDismiss(ELEZ_Menu iMenu)
     {
         // Closing any child menu re-enables play; OnBringIn disables it for every child but the
         // daily bonus.
@@ -203,7 +203,7 @@ public class Menu_Main : GARRILIX_Menu
     }
 
     //　子メニュー出た直後
-    protected override void OnBringIn(GARRILIX_Menu iMenu)
+    protected override void OnBringIn(ELEZ_Menu iMenu)
     {
         base.OnBringIn(iMenu);
 
@@ -226,7 +226,7 @@ public class Menu_Main : GARRILIX_Menu
     /// ボタンのID名を参照し、該当する処理を行う。
     /// </remarks>
     /// <param name="iButton">押下されたボタン</param>
-    public override void OnButtonPressed(GARRILIX_ButtonAction iButton)
+    public override void OnButtonPressed(ELEZ_ButtonAction iButton)
     {
         //　チュートリアル未終了時は制御しない
         if (Tutorial.IsFinish() == false)
@@ -291,7 +291,7 @@ public class Menu_Main : GARRILIX_Menu
     /// ダイアログ終了
     /// </summary>
     /// <param name="iDialog">ダイアログスクリプト</param>
-    private void OnDialogFinish(GARRILIX_Dialog iDialog)
+    private void OnDialogFinish(ELEZ_Dialog iDialog)
     {
         int aResult = iDialog.GetResult();
         // Only result 2 returns to title; other results leave the game running.
@@ -556,7 +556,7 @@ public class Menu_Main : GARRILIX_Menu
 
             //　点滅エフェクトのボタンスクリプトを設定する
             UIButton objButton = mTapHereEffect.GetComponentInChildren<UIButton>();
-            objButton.gameObject.AddComponent<GARRILIX_Button>().Setup();
+            objButton.gameObject.AddComponent<ELEZ_Button>().Setup();
 
             //　コイン生成を停止する
             CoinGenerator.SetCanCoinGenerate(false);
@@ -568,9 +568,9 @@ public class Menu_Main : GARRILIX_Menu
             if (Tutorial.IsFinish() == false)
             {
                 //　そのまま隠蔽する
-                Transform removeEffect = mTapHereEffect;
+                Transform removeTapEffect = mTapHereEffect;
                 mTapHereEffect = null;
-                Destroy(removeEffect.gameObject);
+                Destroy(removeTapEffect.gameObject);
                 // Before the tutorial ends, hiding leaves coin generation stopped; mTapHereEffect
                 // must be non-null here or this throws.
                 return;

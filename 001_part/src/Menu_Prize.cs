@@ -7,7 +7,7 @@ using UnityEngine;
 /// Prize shelves: prizes are four per shelf; shelves alternate between upper and lower lists, so
 /// one page holds eight prizes.
 /// </summary>
-public class Menu_Prize : GARRILIX_Menu {
+public class Menu_Prize : ELEZ_Menu {
 
     public UI_SwitchObject[] PageIcons;
     public UI_ScrollList UpperShelfs;
@@ -92,14 +92,14 @@ public class Menu_Prize : GARRILIX_Menu {
             mShelfs.Add(shelfItem);
 
             //　棚アイテムグループのボタンスクリプトを有効にする
-            GARRILIX_ButtonAction group = shelfItem.GetComponent<GARRILIX_ButtonGroup>();
+            ELEZ_ButtonAction group = shelfItem.GetComponent<ELEZ_ButtonGroup>();
             // Buttons on a created shelf are not active until Setup is called on the group and
             // each child button.
             group.Setup();
 
             //　棚アイテムのボタンスクリプトを有効にする
-            GARRILIX_Button[] buttons = shelfItem.GetComponentsInChildren<GARRILIX_Button>();
-            foreach (GARRILIX_Button button in buttons)
+            ELEZ_Button[] buttons = shelfItem.GetComponentsInChildren<ELEZ_Button>();
+            foreach (ELEZ_Button button in buttons)
             {
                 button.Setup();
             }
@@ -109,7 +109,7 @@ public class Menu_Prize : GARRILIX_Menu {
         UpdateStatus();
     }
 
-    IEnumerator DelaySetup(GARRILIX_Button aButton)
+    IEnumerator DelaySetup(ELEZ_Button aButton)
     {
         yield return new WaitForSeconds(1.0f);
 
@@ -145,16 +145,16 @@ public class Menu_Prize : GARRILIX_Menu {
     /// ボタンのID名を参照し、該当する処理を行う。
     /// </remarks>
     /// <param name="iButton">押下されたボタン</param>
-    public override void OnButtonPressed(GARRILIX_ButtonAction iButton)
+    public override void OnButtonPressed(ELEZ_ButtonAction iButton)
     {
         //　コールされたボタンが棚アイテムのグループである場合
-        GARRILIX_ButtonGroup shelfItem = iButton.GetComponent<GARRILIX_ButtonGroup>();
+        ELEZ_ButtonGroup shelfItem = iButton.GetComponent<ELEZ_ButtonGroup>();
         // The shelf number is read back from the "MenuPart_ShelfItem_NN" name assigned in Boot, so
         // that name format must stay in step.
         if (shelfItem != null && shelfItem.name.StartsWith("MenuPart_ShelfItem_"))
         {
             //　コールしたボタンを取得する
-            GARRILIX_ButtonAction caller = shelfItem.GetCaller();
+            ELEZ_ButtonAction caller = shelfItem.GetCaller();
             //　コールされたボタン名を取得する
             string text = caller.name;
             //　棚番号を取得する
@@ -169,7 +169,7 @@ public class Menu_Prize : GARRILIX_Menu {
                 int infoID = ((shelfID - 1) * 4) + prizeID;
 
                 //　賞品情報を取得する
-                Prizes.PrizeInfo prize = Prizes.GetPrize(infoID);
+                Prize prize = Prizes.GetPrize(infoID);
                 //　解放されていない場合
                 if (prize.IsUnlock() == false)
                 {
@@ -193,7 +193,7 @@ public class Menu_Prize : GARRILIX_Menu {
                 int startID = ((shelfID - 1) * 4) + 1;
                 for (int i = 0; i < 4; i++)
                 {
-                    Prizes.PrizeInfo prizeInfo = Prizes.GetPrize(i + startID);
+                    Prize prizeInfo = Prizes.GetPrize(i + startID);
                     if (prizeInfo.GetCount() < publishCount)
                     {
                         //　メニューを返す
@@ -212,7 +212,7 @@ public class Menu_Prize : GARRILIX_Menu {
                 int prizeID = int.Parse(text.Replace("PrizeImageSmall_", string.Empty).Replace("(Clone)", string.Empty));
 
                 //　賞品情報を取得する
-                Prizes.PrizeInfo prize = Prizes.GetPrize(prizeID);
+                Prize prize = Prizes.GetPrize(prizeID);
                 //　保持していない場合
                 if (prize.IsHave() == false)
                 {
@@ -256,7 +256,7 @@ public class Menu_Prize : GARRILIX_Menu {
     /// 子メニュー出現直後
     /// </summary>
     /// <param name="iMenu">子メニュー</param>
-    protected override void OnBringInFinish(GARRILIX_Menu iMenu)
+    protected override void OnBringInFinish(ELEZ_Menu iMenu)
     {
         base.OnBringInFinish(iMenu);
 
@@ -270,7 +270,7 @@ public class Menu_Prize : GARRILIX_Menu {
     /// 子メニュー閉じる直前
     /// </summary>
     /// <param name="iMenu">子メニュー</param>
-    protected override void OnDismiss(GARRILIX_Menu iMenu)
+    protected override void OnDismiss(ELEZ_Menu iMenu)
     {
         base.OnDismiss(iMenu);
 

@@ -34,8 +34,8 @@ public class Menu_SellDialogs : ELEZ_Menu {
 			else {
 				mCurrentPrize.AddCount( -mCurrentSellCount );
 
-				// Counts one sale per press, however many units were sold.
-				Prizes.AddPrizeSellCount( 1 );
+				// Counts every unit sold, as the series sale below does.
+				Prizes.AddPrizeSellCount( mCurrentSellCount );
 
 				// Price is per unit; selling 3 at 50 each yields 150 coins.
 				int addCoin = mCurrentSellCount * mPrizeSellPrice;
@@ -115,9 +115,9 @@ public class Menu_SellDialogs : ELEZ_Menu {
 	}
 
 	private void SetPrizeInformation() {
-		// In series mode this shows the last prize of the series, since sSelectSeriesID *
-		// SERIES_COUNT is its highest ID.
-		Prize prize = Prizes.GetPrize( sIsSeriesSelect ? sSelectSeriesID * Prizes.SERIES_COUNT : sSelectPrizeID );
+		// In series mode this shows the series' first prize, the one the shelf names; its ID is
+		// ( sSelectSeriesID - 1 ) * SERIES_COUNT + 1.
+		Prize prize = Prizes.GetPrize( sIsSeriesSelect ? ( sSelectSeriesID - 1 ) * Prizes.SERIES_COUNT + 1 : sSelectPrizeID );
 		PrizeName.Text = prize.Name;
 		PrizeDescription.Text = prize.Description;
 		HaveCount.Text = string

@@ -18,7 +18,7 @@ public class PlayCoin : MonoBehaviour {
 
 		// On start-up, all the time passed since quitting is turned into heals of one coin per
 		// HEAL_SECONDS_ON seconds; 100 seconds away gives 5 coins.
-		if( sHealSeconds <= DiffTime ) {
+		if( HEAL_SECONDS_ON <= DiffTime ) {
 			Heal( Mathf.Max( DiffTime / HEAL_SECONDS_ON, 1 ) );
 		}
 
@@ -60,8 +60,8 @@ public class PlayCoin : MonoBehaviour {
 		int beforeCoin = Get();
 		Set( beforeCoin + iCoin );
 
-		// Counts calls, not coins: adding 50 coins raises the total by 1.
-		++sTotalGetCoin;
+		// Counts the coins got: adding 50 coins raises the total by 50, spending adds nothing.
+		sTotalGetCoin += Mathf.Max( Get() - beforeCoin, 0 );
 
 		// Returns the amount actually added after clamping to 0..MAX.
 		return Get() - beforeCoin;

@@ -27,8 +27,8 @@ public class ShopItemListMaker : MonoBehaviour {
 			shopItem_t.localScale = Vector3.one;
 			ShopItem shopItem = shopItem_t.GetComponent<ShopItem>();
 			shopItem.SetupItemInformation( iItems[i].Name, "Buy" );
-			shopItem.GetComponentInChildren<GARRILIX_Button>().Setup();
-			shopItem.GetComponentInChildren<GARRILIX_ButtonGroup>().Setup();
+			shopItem.GetComponentInChildren<ELEZ_Button>().Setup();
+			shopItem.GetComponentInChildren<ELEZ_ButtonGroup>().Setup();
 			mCurrentShopItemList[i] = shopItem;
 		}
 	}

@@ -488,7 +488,7 @@ public class StagesManager : MonoBehaviour
         UI_Manager.BootCommonDialogYesNo(gameObject, GameStrings.GetString("OpenReviewDialog"));
     }
 
-    private void OnDialogFinish(GARRILIX_Dialog iDialog)
+    private void OnDialogFinish(ELEZ_Dialog iDialog)
     {
         // Only a dialog result of 2 opens the review page.
         if (iDialog.GetResult() == 2)

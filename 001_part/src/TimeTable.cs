@@ -251,8 +251,8 @@ public class TimeTable : MonoBehaviour
                             aActor.localPosition = Vector3.zero;
                             aActor.localRotation = Quaternion.identity;
 
-                            Animation aActorAnimation = mActors[mActs[i].ActorIndex].GetComponentInChildren<Animation>();
-                            aActorAnimation.CrossFade("idling000");
+                            Animation aPrincessAnimation = mActors[mActs[i].ActorIndex].GetComponentInChildren<Animation>();
+                            aPrincessAnimation.CrossFade("idling000");
                         }
                         else
                         {
@@ -602,13 +602,13 @@ public class TimeTable : MonoBehaviour
         yield return new WaitForSeconds(2.0f);
 
         PusherController.SetMovable(true);
-        Gimmicks.ActiveGimmick(GimmickType.SCREEN_EFFECT);
+        Gimmicks.ActiveGimmick(Gimmicks.AUDIENCE_CHIP);
         UI_Manager.CreateUI<Transform>("UI_AllStageClear");
 
         yield return new WaitForSeconds(6.0f);
 
         //박수 치고
-        Gimmicks.ActiveGimmick(GimmickType.AUDIENCE_CLAPS);
+        Gimmicks.ActiveGimmick(Gimmicks.AFTER_AUDIENCECHIP);
 
         // 아랫줄에 음성 깔고
         while (Gimmick_AfterAudienceTips.IsActive())

@@ -147,6 +147,13 @@ public class Trophies : EL_XMLImportSingleton<Trophies>
 
     void TrophyGetCallBack()
     {
+        // Sent while the finished pop-up still lives (it is destroyed at the end of this frame and
+        // only then frees the name setter), so the next one is set up a moment later.
+        Invoke("TrophyGetNext", 0.1f);
+    }
+
+    void TrophyGetNext()
+    {
         if (sEffectWaitTrophies.Count != 0)
         {
             int aID = sEffectWaitTrophies.Pop();

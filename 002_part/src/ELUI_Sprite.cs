@@ -200,6 +200,9 @@ protected override void Awake() {
 
     mMesh.RecalculateBounds();
     mMesh.RecalculateNormals();
+    UpdatePositions();
+    UpdateColors();
+    UpdateUVs();
 }
 protected override void Update() {
 

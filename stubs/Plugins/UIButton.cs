@@ -1,0 +1,65 @@
+// Stands in for UIButton of the EZ GUI package (a tappable control). A press calls
+// methodToInvoke on scriptWithMethodToInvoke's object, as the package does. With no touch screen,
+// the host and the tests tap a button by its object name with UIButton.Tap.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIButton : MonoBehaviour
+{
+    public MonoBehaviour scriptWithMethodToInvoke;
+    public string methodToInvoke = string.Empty;
+
+    /// <summary>
+    /// Live buttons (not prefab templates), in the order they woke.
+    /// </summary>
+    private static List<UIButton> sButtons = new List<UIButton>();
+
+    /// <summary>
+    /// Presses the first active UIButton named aName, as a tap on it would; false when there is
+    /// none.
+    /// </summary>
+    public static bool Tap(string aName)
+    {
+        sButtons.RemoveAll(aButton => aButton == null);
+        foreach (UIButton aButton in sButtons)
+        {
+            if (aButton.name == aName && IsActive(aButton.transform))
+            {
+                aButton.Press();
+                return true;
+            }
+        }
+        return false;
+    }
+
+    private static bool IsActive(Transform aTransform)
+    {
+        for (; aTransform != null; aTransform = aTransform.parent)
+        {
+            if (aTransform.gameObject.active == false)
+            {
+                return false;
+            }
+        }
+        return true;
+    }
+
+    private void Awake()
+    {
+        sButtons.Add(this);
+    }
+
+    private void OnDestroy()
+    {
+        sButtons.Remove(this);
+    }
+
+    private void Press()
+    {
+        if (scriptWithMethodToInvoke == null || string.IsNullOrEmpty(methodToInvoke))
+        {
+            return;
+        }
+        scriptWithMethodToInvoke.gameObject.SendMessage(methodToInvoke, SendMessageOptions.DontRequireReceiver);
+    }
+}
