@@ -24,6 +24,9 @@ public static class Program
 			Run();
 			PrintMenus(lName);
 		}
+
+		// The app ends: the game saves what it saves on quit.
+		Host.ApplicationQuit();
 	}
 
 	/// <summary>

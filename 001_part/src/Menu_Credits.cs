@@ -12,6 +12,7 @@ public class Menu_Credits : ELEZ_Menu
 	{
 		// Any button returns to the title menu.
 		UI_Manager.BootMenu( null, "Menu_Title" );
+		Terminate();
 		base.OnButtonPressed( iButton );
 	}
 

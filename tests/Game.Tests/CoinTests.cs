@@ -47,19 +47,19 @@ public class CoinTests
 	{
 		TestGame.EnterPlay(150);
 
-		// The last heal 19.5 s ago.
-		PlayCoin.Initialize(DateTime.Now.AddSeconds(-19.5));
+		// The last heal 19.2 s ago.
+		PlayCoin.Initialize(DateTime.Now.AddSeconds(-19.2));
 		Host.Frame();
 		Assert.Equal(150, PlayCoin.Get());
-		TestGame.RunRealSeconds(0.7f);
+		TestGame.RunRealSeconds(1f);
 		Assert.Equal(151, PlayCoin.Get());
 
-		// The last heal 4.5 s ago, with the HEAL power-up.
-		PlayCoin.Initialize(DateTime.Now.AddSeconds(-4.5));
+		// The last heal 4.2 s ago, with the HEAL power-up.
+		PlayCoin.Initialize(DateTime.Now.AddSeconds(-4.2));
 		Items.UseItem("item_heal");
 		Host.Frame();
 		Assert.Equal(151, PlayCoin.Get());
-		TestGame.RunRealSeconds(0.7f);
+		TestGame.RunRealSeconds(1f);
 		Assert.Equal(152, PlayCoin.Get());
 	}
 
@@ -104,6 +104,7 @@ public class CoinTests
 		TestGame.DropCoinAt(240f);
 		Assert.Equal(0, PlayCoin.Get());
 		Assert.Equal(lCoins + 1, TestGame.ActiveCoins(CoinPoolManager.NORMAL).Count);
+		Assert.NotNull(TestGame.MainMenu().NoCoinEffectLocator.FindChild("UI_NoCoin"));
 	}
 
 	[Fact]
@@ -243,6 +244,27 @@ public class CoinTests
 		Assert.False(lCoin.gameObject.active);
 		Assert.Equal(lSounds + 1, TestGame.Playing("SE", "SE_004"));
 		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TheArrivalThatFillsTheLevelRaisesItAndQueuesTheLevelUp()
+	{
+		// Level 4 costs 26 exp; the 26th point makes level 5, with the level 5 trophy.
+		Host.Reset();
+		PlayerPrefs.DeleteAll();
+		TestGame.SaveAfterTutorial(150, 1, 1);
+		PlayerPrefs.SetInt("Level", 4);
+		PlayerPrefs.SetInt("Exp", 25);
+		TestGame.EnterFromSave();
+		TestGame.Tap("TapHere");
+		int lQueued = Gimmicks.GetGimmickCount(Gimmicks.LEVELUP);
+
+		TestGame.Arrive(TestGame.TakeCoin(CoinPoolManager.NORMAL));
+
+		Assert.Equal(5, Level.GetLevel());
+		Assert.Equal(0, Level.GetExp());
+		Assert.True(Trophies.GetTrophy(1).IsUnlock());
+		Assert.Equal(lQueued + 1, Gimmicks.GetGimmickCount(Gimmicks.LEVELUP));
 	}
 
 	[Fact]

@@ -109,8 +109,8 @@ public class GimmickTests
 
 		List<Transform> lTreasures = TestGame.ActiveCoins(CoinPoolManager.TREASURE);
 		Assert.Equal(2, lTreasures.Count);
-		Assert.Equal(lPoint + new Vector3(0.6f, 0f, 3f), lTreasures[0].position);
-		Assert.Equal(lPoint + new Vector3(-0.6f, 0f, 3f), lTreasures[1].position);
+		Assert.True(lPoint + new Vector3(0.6f, 0f, 3f) == lTreasures[0].position);
+		Assert.True(lPoint + new Vector3(-0.6f, 0f, 3f) == lTreasures[1].position);
 		Assert.True(lPhantom == null);
 		Assert.Equal(0, Gimmicks.GetGimmickCount(Gimmicks.PHANTOM));
 	}

@@ -230,6 +230,26 @@ public class MainSceneTests
 		Assert.Empty(Host.Exceptions);
 	}
 
+	/// <summary>
+	/// The digits a UI_String shows: under each locator (the last digit first) the one digit
+	/// sprite whose renderer is on.
+	/// </summary>
+	private static string ShownDigits(UI_String aString)
+	{
+		string lDigits = string.Empty;
+		foreach (Transform lLocator in aString.Locators)
+		{
+			foreach (Transform lDigit in lLocator)
+			{
+				if (lDigit.GetComponent<Renderer>().enabled)
+				{
+					lDigits = lDigit.name.Substring(0, 1) + lDigits;
+				}
+			}
+		}
+		return lDigits;
+	}
+
 	[Fact]
 	public void ASaveAtChapterOneZeroCountsDownAfterTapHereThenStartsIt()
 	{
@@ -238,11 +258,13 @@ public class MainSceneTests
 		TestGame.Tap("TapHere");
 		Assert.Equal(1, StagesManager.GetStageID());
 		Assert.Equal(0, StagesManager.GetChapterID());
-		TestGame.Run(3f);
-		Transform lCountdown = TestGame.MainMenu().transform.FindChild("UI_String");
-		Assert.NotNull(lCountdown);
+		TestGame.Run(2.5f);
+		UI_String lCountdown = TestGame.MainMenu().transform.FindChild("UI_String").GetComponent<UI_String>();
+		Assert.Equal("10", ShownDigits(lCountdown));
+		TestGame.Run(5f);
+		Assert.Equal("5", ShownDigits(lCountdown));
 
-		TestGame.Run(13f);
+		TestGame.Run(8.5f);
 		Assert.Equal(1, StagesManager.GetChapterID());
 		Assert.Null(TestGame.MainMenu().transform.FindChild("UI_String"));
 		TestGame.DropCoinAt(240f);

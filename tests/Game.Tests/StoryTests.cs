@@ -103,16 +103,16 @@ public class StoryTests
 		TestGame.StoryDraw();
 
 		// Halfway through the 2 s walk.
-		TestGame.Run(1f);
+		TestGame.Run(1.1f);
 		Assert.True(TimeTable.IsScenePlaying());
-		Assert.InRange(lHero.localPosition.z, 0.9f, 1.1f);
+		Assert.InRange(lHero.localPosition.z, 1f, 1.2f);
 		Assert.True(lHero.GetComponentInChildren<Animation>().IsPlaying("walk000"));
 		Assert.Equal(1, lPrincess.childCount);
 
 		// The turn at the end, then the act is over.
-		TestGame.Run(2.1f);
+		TestGame.Run(2f);
 		Assert.False(TimeTable.IsScenePlaying());
-		Assert.Equal(new Vector3(0f, 0f, 2f), lHero.localPosition);
+		Assert.True(new Vector3(0f, 0f, 2f) == lHero.localPosition);
 		Assert.InRange(lHero.localRotation.eulerAngles.y, 89.9f, 90.1f);
 		Assert.True(Trophies.GetTrophy(32).IsUnlock());
 
@@ -121,7 +121,7 @@ public class StoryTests
 		TestGame.EnterFromSave();
 		lScene = TestGame.Stages().StageTimeTable.ActChapters[4].Scene;
 		Assert.True(lScene.gameObject.active);
-		Assert.Equal(new Vector3(0f, 0f, 2f), lScene.Actors[0].localPosition);
+		Assert.True(new Vector3(0f, 0f, 2f) == lScene.Actors[0].localPosition);
 		Assert.InRange(lScene.Actors[0].localRotation.eulerAngles.y, 89.9f, 90.1f);
 		Assert.Equal(1, lScene.Actors[1].childCount);
 		Assert.False(TimeTable.IsScenePlaying());
@@ -243,14 +243,20 @@ public class StoryTests
 		Assert.InRange(lLight.intensity, lUpdater.IntensityOff + 0.01f, lUpdater.IntensityOn - 0.01f);
 		Assert.True(TestGame.RunUntil(() => !lUpdater.enabled, 3f));
 		Assert.Equal(lUpdater.IntensityOff, lLight.intensity);
-		Assert.Equal(lUpdater.ColorOff, lLight.color);
+		Assert.True(Near(lUpdater.ColorOff, lLight.color));
 
 		// The same state again changes nothing; forced, the other one comes at once.
 		lUpdater.ChangeLightState(false);
 		Assert.False(lUpdater.enabled);
 		lUpdater.ChangeLightState(true, true);
 		Assert.Equal(lUpdater.IntensityOn, lLight.intensity);
-		Assert.Equal(lUpdater.ColorOn, lLight.color);
+		Assert.True(Near(lUpdater.ColorOn, lLight.color));
+	}
+
+	private static bool Near(Color aExpected, Color aActual)
+	{
+		return Mathf.Abs(aExpected.r - aActual.r) < 1e-5f && Mathf.Abs(aExpected.g - aActual.g) < 1e-5f
+			&& Mathf.Abs(aExpected.b - aActual.b) < 1e-5f && Mathf.Abs(aExpected.a - aActual.a) < 1e-5f;
 	}
 
 	[Fact]
@@ -265,10 +271,10 @@ public class StoryTests
 		Transform lTarget = TestGame.Stages().StageLocatorCenter;
 		lRig.Bind(lTarget, new Vector3(0f, 10f, -12f), Quaternion.Euler(40f, 0f, 0f), 1f);
 		TestGame.Run(1.1f);
-		Assert.True(Vector3.Distance(lTarget.TransformPoint(new Vector3(0f, 10f, -12f)), lRig.transform.position) < 0.001f);
+		Assert.True(lTarget.TransformPoint(new Vector3(0f, 10f, -12f)) == lRig.transform.position);
 		lTarget.position += new Vector3(2f, 0f, 0f);
 		Host.Frame();
-		Assert.True(Vector3.Distance(lTarget.TransformPoint(new Vector3(0f, 10f, -12f)), lRig.transform.position) < 0.001f);
+		Assert.True(lTarget.TransformPoint(new Vector3(0f, 10f, -12f)) == lRig.transform.position);
 
 		// The field of view blends over 2 s.
 		lRig.SetCameraParameters(40f, 2f);
@@ -291,7 +297,7 @@ public class StoryTests
 		{
 			if (lSphere.gameObject.active)
 			{
-				Assert.True(Quaternion.Angle(lCamera.transform.rotation, lSphere.localRotation) < 0.01f);
+				Assert.True(lCamera.transform.rotation == lSphere.localRotation);
 			}
 		}
 	}

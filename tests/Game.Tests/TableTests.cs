@@ -64,7 +64,7 @@ public class TableTests
 		Assert.Equal("購入", GameStrings.GetString("ShopBuyButton"));
 		Assert.Equal("Buy", GameStrings.GetGameString("ShopBuyButton").English);
 		Assert.Equal("コイン500枚を購入しますか？", string.Format(GameStrings.GetString("ShopBuyConfirm"), "コイン500枚"));
-		Assert.Equal("コイン 200枚 → 700枚", GameStrings.GetString("CoinEffectMessage", 200, 700));
+		Assert.Equal("コイン 200枚 → 700枚", string.Format(GameStrings.GetString("CoinEffectMessage"), 200, 700));
 		// The credits roll hides a line whose ID is missing.
 		Assert.Null(GameStrings.GetGameString("Credits_Text_999"));
 	}
@@ -77,14 +77,15 @@ public class TableTests
 		Assert.Equal(700, PlayCoin.Get());
 
 		GetAreaController lArea = TestGame.GetArea();
+		int lDuration = Items.GetItem("powerup_get").Count;
 		Items.UseItem("powerup_get");
 		Assert.True(Items.IsItemEffect(ItemType.GET));
 		Assert.True(lArea.LargeGetArea.active);
 		float[] lSeconds = Items.GetItemEffectTime();
-		Assert.Equal(Items.GetItem("powerup_get").Count, lSeconds[(int)ItemType.GET]);
+		Assert.Equal(lDuration, lSeconds[(int)ItemType.GET]);
 
 		TestGame.Run(1f);
-		Assert.InRange(lSeconds[(int)ItemType.GET], Items.GetItem("powerup_get").Count - 1.05f, Items.GetItem("powerup_get").Count - 0.95f);
+		Assert.InRange(lSeconds[(int)ItemType.GET], lDuration - 1.05f, lDuration - 0.95f);
 
 		lSeconds[(int)ItemType.GET] = 0.5f;
 		TestGame.Run(1f);

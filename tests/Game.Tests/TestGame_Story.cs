@@ -59,7 +59,7 @@ public static partial class TestGame
 	public static void RunLottery()
 	{
 		Assert.True(RunUntil(() => Gimmick_GoddessTrigger.IsTrigger(), 10f), "no goddess lottery started");
-		Assert.True(RunUntil(() => !Gimmick_GoddessTrigger.IsTrigger(), 40f), "the goddess lottery did not end");
+		Assert.True(RunUntil(() => !Gimmick_GoddessTrigger.IsTrigger(), 25f), "the goddess lottery did not end");
 	}
 
 	public static Gimmick_Goddess GoddessOrbit()

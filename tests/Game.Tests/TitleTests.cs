@@ -131,7 +131,9 @@ public class TitleTests
 		Assert.Equal(lY + lCredits.ScrollSpeed, lCredits.Scroll.localPosition.y, 1);
 
 		TestGame.Tap("Button_Back");
-		Assert.True(TestGame.Menu<Menu_Title>("Menu_Title").IsEnable());
+		Assert.Equal(new List<string> { "Menu_Curtain", "Menu_Moire", "Menu_Title" }, TestGame.OpenMenus());
+		TestGame.Tap("Button_Credit");
+		Assert.Contains("Menu_Credits", TestGame.OpenMenus());
 	}
 
 	[Fact]
