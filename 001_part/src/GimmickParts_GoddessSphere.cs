@@ -22,8 +22,7 @@ public class GimmickParts_GoddessSphere : MonoBehaviour
 		mElapesedTime = System.DateTime.Now;
 		mIsStop = false;
 		
-		// Only the sphere of the pattern's first code shows at start; the rest stay hidden until the
-		// cycle reaches them.
+		// Only the sphere of the pattern's first code shows at start; the rest wait for the cycle.
 		for (int index = 0; index < Spheres.Length; index++)
 		{
 			Spheres[ index ].gameObject.SetActiveRecursively( false );

@@ -167,6 +167,43 @@ public class GimmickTests
 		Assert.Null(TestGame.Gimmick("Gimmick_CoinShower"));
 	}
 
+	[Fact]
+	public void TheTableStartsLaidOutAndAClearedSecondStoryAddsGoddessAndSpecialCoins()
+	{
+		// A cleared save, the second story at its start (1-0).
+		Host.Reset();
+		PlayerPrefs.DeleteAll();
+		TestGame.SaveAfterTutorial(200, 1, 1);
+		PlayerPrefs.SetInt("IsClear", 1);
+		PlayerPrefs.SetInt("Stage1", 1);
+		PlayerPrefs.SetInt("Chapter1", 0);
+		TestGame.Restart();
+		TestGame.Tap("Button_Chapter2");
+		TestGame.RunUntilMain();
+
+		// 4 rows of 6 normal coins 1.1 apart; the 19th and the 24th are parked below the table.
+		List<Transform> lCoins = TestGame.ActiveCoins(CoinPoolManager.NORMAL);
+		Assert.Equal(24, lCoins.Count);
+		Vector3 lOrigin = lCoins[0].position - new Vector3(-2.75f, -7.5f, -0.4f);
+		for (int i = 0; i < 24; i++)
+		{
+			Vector3 lAt = (i == 18 || i == 23) ? new Vector3(0f, -15f, 0f)
+				: new Vector3(-2.75f + 1.1f * (i % 6), -7.5f, -0.4f + 1.1f * (i / 6));
+			Assert.True(lOrigin + lAt == lCoins[i].position, "coin " + i);
+		}
+
+		// When 1-0 starts after the countdown: 3 goddess and 5 special coins, one each 31 frames.
+		TestGame.Tap("TapHere");
+		Assert.True(TestGame.RunGameUntil(() => TestGame.Gimmick("Gimmick_DefaultSpecialCoins") != null, 20f));
+		Host.Frame();
+		Assert.Equal(1, TestGame.ActiveCoins(CoinPoolManager.GODDESS).Count);
+		Assert.Equal(1, SpecialCoins());
+		TestGame.Run(5f);
+		Assert.Equal(3, TestGame.ActiveCoins(CoinPoolManager.GODDESS).Count);
+		Assert.Equal(5, SpecialCoins());
+		Assert.Null(TestGame.Gimmick("Gimmick_DefaultSpecialCoins"));
+	}
+
 	//---- the goddess lottery
 
 	[Fact]
@@ -312,7 +349,7 @@ public class GimmickTests
 		Assert.Equal(new[] { "Sphere_Coin" }, ShownSpheres(lSphere));
 
 		// Its cycle (0.4 s) moves on to the story code.
-		TestGame.RunRealSeconds(0.5f);
+		Assert.True(TestGame.RunUntil(() => !lSphere.Spheres[Gimmick_Goddess.SPHERE_COIN].gameObject.active, 2f));
 		Assert.Equal(new[] { "Sphere_Story" }, ShownSpheres(lSphere));
 	}
 
