@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -16,7 +18,18 @@ public static class Program
 
 		foreach (string lName in aArgs)
 		{
-			if (!UIButton.Tap(lName))
+			if (lName == "touch")
+			{
+				// A finger on the screen and off again, away from the buttons.
+				Host.SetMouse(true, 240f, 100f);
+				Host.Frame();
+				Host.SetMouse(false, 240f, 100f);
+			}
+			else if (lName == "arrive")
+			{
+				Arrive();
+			}
+			else if (!UIButton.Tap(lName))
 			{
 				Console.WriteLine("no active button " + lName);
 				continue;
@@ -30,14 +43,43 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A couple of seconds, then on until the scene change (if any) ends.
+	/// Six seconds, then on until the scene change (if any) ends, at 60 frames a second of real
+	/// time as a player runs them: some of the game's timers read the clock.
 	/// </summary>
 	private static void Run()
 	{
-		Host.Seconds(2f);
-		for (int i = 0; i < 60 * 60 && SceneManager.IsChangeScene(); i++)
+		Stopwatch lWatch = Stopwatch.StartNew();
+		for (int i = 0; i < 60 * 6 || (i < 60 * 60 && SceneManager.IsChangeScene()); i++)
 		{
 			Host.Frame();
+			int lAhead = (int)((i + 1) * 1000 / 60 - lWatch.ElapsedMilliseconds);
+			if (lAhead > 0)
+			{
+				Thread.Sleep(lAhead);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The host's physics, which the engine stand-in lacks: every coin on the table falls into the
+	/// get area.
+	/// </summary>
+	private static void Arrive()
+	{
+		GameObject lStage = GameObject.FindWithTag("StageManager");
+		GameObject lPools = GameObject.FindWithTag("CoinPoolManager");
+		if (lStage == null || lPools == null)
+		{
+			Console.WriteLine("no table to arrive at");
+			return;
+		}
+		GameObject lGetArea = lStage.GetComponentInChildren<GetAreaController>().gameObject;
+		foreach (ReuseCoinObject lCoin in lPools.GetComponentsInChildren<ReuseCoinObject>())
+		{
+			if (lCoin.gameObject.active)
+			{
+				lGetArea.SendMessage("OnTriggerEnter", lCoin.GetComponent<Collider>());
+			}
 		}
 	}
 
