@@ -1,104 +1,76 @@
 using UnityEngine;
 
 /// <summary>
-/// Message dialog. Setup gives the message, shown by the SpriteText on the child named "Message",
-/// and the buttons to show by UI_Manager.DIALOG_* ID: the children named "Cancel", "OK", "Yes" and
-/// "No" (ELEZ_Button with a UIButton); the others are hidden. A press on one of them sets the
-/// result to its ID and closes the dialog, and the resume object then gets
-/// OnDialogFinish(this dialog).
+/// ダイアログ
+/// Setup gives the message, shown by the SpriteText on the child "Message", and the buttons to
+/// show by UI_Manager.DIALOG_* ID: the children "Cancel", "OK", "Yes" and "No"; the others are
+/// hidden. A press on one of them sets the result to its ID and closes the dialog, and the resume
+/// object then gets OnDialogFinish(this dialog).
 /// </summary>
 public class ELEZ_Dialog : ELEZ_Menu
 {
-    private const string MESSAGE_NAME = "Message";
+	/// <summary>メッセージを表示する子の名前</summary>
+	private const string MESSAGE_NAME = "Message";
+	/// <summary>ボタンの名前（UI_Manager.DIALOG_* の値で引く）</summary>
+	private static readonly string[] BUTTON_NAMES = new string[]{ "Cancel", "OK", "Yes", "No" };
 
-    /// <summary>
-    /// Button object names, indexed by UI_Manager.DIALOG_CANCEL, DIALOG_OK, DIALOG_YES, DIALOG_NO.
-    /// </summary>
-    private static readonly string[] BUTTON_NAMES = new string[]{ "Cancel", "OK", "Yes", "No" };
+	/// <summary>メッセージ</summary>
+	private string mMessage = string.Empty;
+	/// <summary>表示するボタンのＩＤ</summary>
+	private int[] mButtons = null;
+	/// <summary>押されたボタンのＩＤ</summary>
+	private int mResult = UI_Manager.DIALOG_CANCEL;
+	/// <summary>処理再開先</summary>
+	private GameObject mResumeObject = null;
 
-    private string mMessage = string.Empty;
-    private int[] mButtons = new int[0];
-    private int mResult = UI_Manager.DIALOG_CANCEL;
-    private GameObject mResumeObject = null;
+	/// <summary>表示中は false</summary>
+	public bool Setup( string iMessage, params int[] iButtons )
+	{
+		if( IsBoot() )
+		{
+			return false;
+		}
 
-    /// <summary>
-    /// Returns false while the dialog is shown. The result starts as DIALOG_CANCEL.
-    /// </summary>
-    public bool Setup(string iMessage, params int[] iButtons)
-    {
-        if(IsBoot())
-        {
-            return false;
-        }
+		mMessage = iMessage;
+		mButtons = iButtons;
+		return true;
+	}
 
-        mMessage = iMessage;
-        mButtons = iButtons;
-        mResult = UI_Manager.DIALOG_CANCEL;
-        return true;
-    }
+	public int GetResult()
+	{
+		return mResult;
+	}
 
-    public int GetResult()
-    {
-        return mResult;
-    }
+	public override void Boot( GameObject iResumeObject )
+	{
+		mResumeObject = iResumeObject;
+		base.Boot( iResumeObject );
+	}
 
-    public override void Boot(GameObject iResumeObject)
-    {
-        if(IsBoot())
-        {
-            return;
-        }
+	public override void OnButtonPressed( ELEZ_ButtonAction iButton )
+	{
+		mResult = System.Array.IndexOf( BUTTON_NAMES, iButton.name );
+		Terminate();
+	}
 
-        mResumeObject = iResumeObject;
-        base.Boot(iResumeObject);
-    }
+	public override void Terminate()
+	{
+		base.Terminate();
 
-    public override void OnButtonPressed(ELEZ_ButtonAction iButton)
-    {
-        int aResult = System.Array.IndexOf(BUTTON_NAMES, iButton.name);
-        if(aResult < 0)
-        {
-            return;
-        }
+		// 再開先に受け手が無いこともある（Products）
+		mResumeObject.SendMessage( "OnDialogFinish", this, SendMessageOptions.DontRequireReceiver );
+	}
 
-        mResult = aResult;
-        Terminate();
-    }
+	protected override void BringIn( GameObject iResumeObject )
+	{
+		base.BringIn( iResumeObject );
 
-    public override void Terminate()
-    {
-        if(IsBoot() == false)
-        {
-            return;
-        }
+		transform.FindChild( MESSAGE_NAME ).GetComponent<SpriteText>().Text = mMessage;
 
-        base.Terminate();
-
-        if(mResumeObject != null)
-        {
-            mResumeObject.SendMessage("OnDialogFinish", this, SendMessageOptions.DontRequireReceiver);
-        }
-    }
-
-    protected override void BringIn(GameObject iResumeObject)
-    {
-        base.BringIn(iResumeObject);
-
-        foreach(SpriteText aText in GetComponentsInChildren<SpriteText>())
-        {
-            if(aText.name == MESSAGE_NAME)
-            {
-                aText.Text = mMessage;
-            }
-        }
-
-        foreach(ELEZ_Button aButton in GetComponentsInChildren<ELEZ_Button>())
-        {
-            int aID = System.Array.IndexOf(BUTTON_NAMES, aButton.name);
-            if(aID >= 0)
-            {
-                aButton.gameObject.SetActiveRecursively(System.Array.IndexOf(mButtons, aID) >= 0);
-            }
-        }
-    }
+		foreach( ELEZ_Button aButton in GetComponentsInChildren<ELEZ_Button>() )
+		{
+			int aID = System.Array.IndexOf( BUTTON_NAMES, aButton.name );
+			aButton.gameObject.SetActiveRecursively( System.Array.IndexOf( mButtons, aID ) >= 0 );
+		}
+	}
 }

@@ -2,157 +2,128 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Base of every menu and dialog under the UI root. A menu is shown while booted (its object
-/// active) and hidden otherwise (its object inactive).
-/// Boot(resume) runs BringIn at once, then OnBootFinish one frame later. When the resume object is
-/// a booted menu, that menu becomes the parent: it gets OnBringIn when the child appears,
-/// OnBringInFinish when the child's boot finishes and OnDismiss after the child has closed, and it
-/// is not enabled (takes no button presses) while a child is up.
+/// メニュー基底
+/// Shown (its object active) while booted, hidden otherwise. Boot(resume) runs BringIn at once and
+/// OnBootFinish one frame later. When the resume object is a menu, that menu becomes the parent: it
+/// gets OnBringIn when the child appears, OnBringInFinish when the child's boot finishes and
+/// OnDismiss after the child has closed, and it is not enabled (takes no button presses) while a
+/// child is up.
 /// </summary>
 public class ELEZ_Menu : MonoBehaviour
 {
-    private bool mIsBoot = false;
+	/// <summary>起動中</summary>
+	private bool mIsBoot = false;
+	/// <summary>親メニュー</summary>
+	private ELEZ_Menu mParent = null;
+	/// <summary>起動中の子メニューの数</summary>
+	private int mChildCount = 0;
 
-    /// <summary>
-    /// Counts the boots, so a boot that was closed before it finished does not finish later.
-    /// </summary>
-    private int mBootCount = 0;
+	public bool IsBoot()
+	{
+		return mIsBoot;
+	}
 
-    private ELEZ_Menu mParent = null;
+	/// <summary>起動中で、子メニューに覆われていない</summary>
+	public bool IsEnable()
+	{
+		return mIsBoot && mChildCount == 0;
+	}
 
-    private int mChildCount = 0;
+	public virtual void Boot( GameObject iResumeObject )
+	{
+		if( iResumeObject != null )
+		{
+			mParent = iResumeObject.GetComponent<ELEZ_Menu>();
+		}
+		if( mParent != null )
+		{
+			++mParent.mChildCount;
+		}
 
-    public bool IsBoot()
-    {
-        return mIsBoot;
-    }
+		mIsBoot = true;
+		BringIn( iResumeObject );
 
-    /// <summary>
-    /// True while booted and not covered by a child menu.
-    /// </summary>
-    public bool IsEnable()
-    {
-        return (mIsBoot && mChildCount == 0);
-    }
+		if( mParent != null )
+		{
+			mParent.OnBringIn( this );
+		}
 
-    /// <summary>
-    /// Refused (does nothing) while already booted.
-    /// </summary>
-    public virtual void Boot(GameObject iResumeObject)
-    {
-        if(mIsBoot)
-        {
-            return;
-        }
+		StartCoroutine( BootProcess() );
+	}
 
-        mParent = null;
-        if(iResumeObject != null)
-        {
-            ELEZ_Menu aParent = iResumeObject.GetComponent<ELEZ_Menu>();
-            if(aParent != null && aParent.IsBoot())
-            {
-                mParent = aParent;
-                ++mParent.mChildCount;
-            }
-        }
+	public void BootChild( ELEZ_Menu iMenu )
+	{
+		iMenu.Boot( gameObject );
+	}
 
-        mIsBoot = true;
-        ++mBootCount;
+	/// <summary>すぐに閉じる（起動していなければ何もしない）</summary>
+	public virtual void Terminate()
+	{
+		if( !mIsBoot )
+		{
+			return;
+		}
 
-        BringIn(iResumeObject);
+		mIsBoot = false;
+		gameObject.SetActiveRecursively( false );
 
-        if(mParent != null)
-        {
-            mParent.OnBringIn(this);
-        }
+		if( mParent != null )
+		{
+			--mParent.mChildCount;
+			mParent.OnDismiss( this );
+			mParent = null;
+		}
+	}
 
-        StartCoroutine(BootProcess(mBootCount));
-    }
+	public virtual void OnButtonPressed( ELEZ_ButtonAction iButton )
+	{
+	}
 
-    public void BootChild(ELEZ_Menu iMenu)
-    {
-        iMenu.Boot(gameObject);
-    }
+	protected virtual void Awake()
+	{
+	}
 
-    /// <summary>
-    /// Closes the menu at once; does nothing when it is not booted.
-    /// </summary>
-    public virtual void Terminate()
-    {
-        if(mIsBoot == false)
-        {
-            return;
-        }
+	/// <summary>出現：メニュー全体を表示し直すので、派生側は base の後で各部の状態を設定する</summary>
+	protected virtual void BringIn( GameObject iResumeObject )
+	{
+		gameObject.SetActiveRecursively( true );
+	}
 
-        mIsBoot = false;
-        gameObject.SetActiveRecursively(false);
+	protected virtual void OnBootFinish()
+	{
+	}
 
-        ELEZ_Menu aParent = mParent;
-        mParent = null;
-        if(aParent != null)
-        {
-            --aParent.mChildCount;
-            aParent.OnDismiss(this);
-        }
-    }
+	protected virtual void OnBringIn( ELEZ_Menu iMenu )
+	{
+	}
 
-    public virtual void OnButtonPressed(ELEZ_ButtonAction iButton)
-    {
-    }
+	protected virtual void OnBringInFinish( ELEZ_Menu iMenu )
+	{
+	}
 
-    protected virtual void Awake()
-    {
-    }
+	protected virtual void OnDismiss( ELEZ_Menu iMenu )
+	{
+	}
 
-    /// <summary>
-    /// Appear step: shows the whole menu again, so overrides set their parts' states after base.
-    /// </summary>
-    protected virtual void BringIn(GameObject iResumeObject)
-    {
-        gameObject.SetActiveRecursively(true);
-    }
+	/// <summary>プレハブに置かれたメニューは、最初のフレームまでに起動されなければ隠れる</summary>
+	private void Start()
+	{
+		if( !mIsBoot )
+		{
+			gameObject.SetActiveRecursively( false );
+		}
+	}
 
-    protected virtual void OnBootFinish()
-    {
-    }
+	/// <summary>Terminate で隠すとこのコルーチンも止まるので、閉じた起動が後から終わることはない</summary>
+	private IEnumerator BootProcess()
+	{
+		yield return null;
 
-    protected virtual void OnBringIn(ELEZ_Menu iMenu)
-    {
-    }
+		OnBootFinish();
 
-    protected virtual void OnBringInFinish(ELEZ_Menu iMenu)
-    {
-    }
-
-    protected virtual void OnDismiss(ELEZ_Menu iMenu)
-    {
-    }
-
-    /// <summary>
-    /// Menus placed in a prefab start shown; one that nobody has booted by its first frame hides.
-    /// </summary>
-    private void Start()
-    {
-        if(mIsBoot == false)
-        {
-            gameObject.SetActiveRecursively(false);
-        }
-    }
-
-    private IEnumerator BootProcess(int iBootCount)
-    {
-        yield return null;
-
-        if(mIsBoot == false || iBootCount != mBootCount)
-        {
-            yield break;
-        }
-
-        OnBootFinish();
-
-        if(mParent != null)
-        {
-            mParent.OnBringInFinish(this);
-        }
-    }
+		if( mParent != null )
+		{
+			mParent.OnBringInFinish( this );
+		}
+	}
 }

@@ -17,8 +17,6 @@ public class EL_FSM<S, O>
 	public void Initialize( O iOwner )
 	{
 		mOwner = iOwner;
-		mStates.Clear();
-		mCurrentState = null;
 	}
 
 	/// <summary>状態の登録</summary>

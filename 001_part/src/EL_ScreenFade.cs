@@ -51,7 +51,7 @@ public class EL_ScreenFade : MonoBehaviour
 	/// <summary>フェード中か</summary>
 	public static bool IsFading()
 	{
-		return ( sInstance != null ) && sInstance.mIsFading;
+		return sInstance.mIsFading;
 	}
 
 	private void Update()
@@ -69,9 +69,9 @@ public class EL_ScreenFade : MonoBehaviour
 		}
 
 		mIsFading = false;
-		if( mReceiver != null && mMessage != null )
+		if( mReceiver != null )
 		{
-			mReceiver.SendMessage( mMessage, SendMessageOptions.DontRequireReceiver );
+			mReceiver.SendMessage( mMessage );
 		}
 	}
 }

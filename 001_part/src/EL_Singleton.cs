@@ -27,10 +27,7 @@ public class EL_Singleton<T> : MonoBehaviour
 	{
 		if( sInstance != null )
 		{
-			if( sInstance != this )
-			{
-				Destroy( gameObject );
-			}
+			Destroy( gameObject );
 			return;
 		}
 

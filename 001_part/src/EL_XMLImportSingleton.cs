@@ -5,12 +5,11 @@ using System.Xml.Serialization;
 
 /// <summary>
 /// XMLデータテーブルのシングルトン基底
-/// Before Initialize, Load fills the table's public array fields from the text asset
-/// "XML/&lt;class name&gt;". Shape: root element = class name; one child per public array field,
-/// named after the field, holding one element per row named after the row class, each read with
-/// XmlSerializer defaults: every public field of the row a child element (enums by name).
+/// Before Initialize, Load fills the table's public array field from the text asset
+/// "XML/&lt;class name&gt;". Shape: root element = class name; one child named after the field,
+/// holding one element per row named after the row class, each read with XmlSerializer defaults
+/// (every public field of the row a child element, enums by name).
 ///   &lt;Level&gt;&lt;NormaList&gt;&lt;LevelNorma&gt;&lt;ID&gt;1&lt;/ID&gt;&lt;Level&gt;1&lt;/Level&gt;&lt;Exp&gt;20&lt;/Exp&gt;&lt;/LevelNorma&gt;&lt;/NormaList&gt;&lt;/Level&gt;
-/// A field with no element keeps its value.
 /// </summary>
 public class EL_XMLImportSingleton<T> : EL_Singleton<T>
 	where T : EL_XMLImportSingleton<T>
@@ -20,44 +19,23 @@ public class EL_XMLImportSingleton<T> : EL_Singleton<T>
 
 	protected override void Awake()
 	{
-		if( GetInstance() == null )
-		{
-			Load();
-		}
+		Load();
 		base.Awake();
 	}
 
 	/// <summary>XMLから配列フィールドを読み込む</summary>
-	protected void Load()
+	private void Load()
 	{
-		string aName = typeof( T ).Name;
-		TextAsset aAsset = Resources.Load( string.Format( XML_PATH_FORMAT, aName ), typeof( TextAsset ) ) as TextAsset;
-		if( aAsset == null )
-		{
-			Debug.LogError( string.Format( "XML is not found. [{0}]", aName ) );
-			return;
-		}
-
+		TextAsset aAsset = Resources.Load( string.Format( XML_PATH_FORMAT, typeof( T ).Name ), typeof( TextAsset ) ) as TextAsset;
 		XmlDocument aDocument = new XmlDocument();
 		aDocument.LoadXml( aAsset.text );
 
 		foreach( FieldInfo aField in typeof( T ).GetFields( BindingFlags.Public | BindingFlags.Instance ) )
 		{
-			if( !aField.FieldType.IsArray )
-			{
-				continue;
-			}
-
-			XmlNode aNode = aDocument.DocumentElement[ aField.Name ];
-			if( aNode == null )
-			{
-				continue;
-			}
-
 			// 行ごとに読む（型だけで作るシリアライザは使い回される）
 			System.Type aRowType = aField.FieldType.GetElementType();
 			XmlSerializer aSerializer = new XmlSerializer( aRowType );
-			XmlNodeList aRows = aNode.SelectNodes( "*" );
+			XmlNodeList aRows = aDocument.DocumentElement[ aField.Name ].SelectNodes( "*" );
 			System.Array aArray = System.Array.CreateInstance( aRowType, aRows.Count );
 			for( int i = 0; i < aRows.Count; i++ )
 			{

@@ -16,11 +16,6 @@ public static class EL_PurchaseManager
     private static bool sIsEnable = false;
 
     /// <summary>
-    /// Kept as given; no receipt is ever checked against it.
-    /// </summary>
-    private static string sPublicKey = null;
-
-    /// <summary>
     /// The product of the request in progress, null when none.
     /// </summary>
     private static string sRequestProductID = null;
@@ -36,9 +31,11 @@ public static class EL_PurchaseManager
         sRequestProductID = null;
     }
 
+    /// <summary>
+    /// No receipt is ever checked here, so the key is not kept.
+    /// </summary>
     public static void SetPublicKey(string aKey)
     {
-        sPublicKey = aKey;
     }
 
     public static bool IsPurchase()

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
+	public enum WrapMode { Default = 0, Loop = 2 }
 
 	public class AnimationClip : Object
 	{
@@ -14,15 +14,7 @@ namespace UnityEngine
 		internal AnimationClip(string name, float length) { this.name = name; mLength = length; }
 	}
 
-	public class TrackedReference
-	{
-		public static bool operator ==(TrackedReference a, TrackedReference b) { return ReferenceEquals(a, b); }
-		public static bool operator !=(TrackedReference a, TrackedReference b) { return !ReferenceEquals(a, b); }
-		public override bool Equals(object o) { return ReferenceEquals(this, o); }
-		public override int GetHashCode() { return base.GetHashCode(); }
-	}
-
-	public sealed class AnimationState : TrackedReference
+	public sealed class AnimationState
 	{
 		internal AnimationClip mClip;
 		internal string mName;
@@ -42,7 +34,6 @@ namespace UnityEngine
 			}
 			else if (speed > 0f && time >= length || speed < 0f && time <= 0f)
 			{
-				if (mWrapMode == WrapMode.ClampForever) { time = speed > 0f ? length : 0f; return; }
 				mPlaying = false;
 				time = 0f;
 			}

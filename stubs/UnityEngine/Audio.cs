@@ -13,7 +13,6 @@ namespace UnityEngine
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
-		public bool playOnAwake = true;
 		[System.NonSerialized] bool mPlaying;
 		[System.NonSerialized] float mTime;
 
@@ -21,7 +20,7 @@ namespace UnityEngine
 		public void Play() { if (clip == null) return; mPlaying = true; mTime = 0f; }
 		public void Stop() { mPlaying = false; mTime = 0f; }
 
-		internal override void EngineAwake() { if (playOnAwake) Play(); }
+		internal override void EngineAwake() { Play(); }
 		internal override void EngineTick(float dt)
 		{
 			if (!mPlaying || clip == null) return;

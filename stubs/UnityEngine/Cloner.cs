@@ -56,7 +56,7 @@ namespace UnityEngine
 		static Transform CopyTree(Transform source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
 		{
 			GameObject sg = source.gameObject;
-			GameObject g = new GameObject(sg.name) { tag = sg.tag, layer = sg.layer };
+			GameObject g = new GameObject(sg.name) { tag = sg.tag };
 			g.mActiveSelf = sg.mActiveSelf;
 			Transform t = g.transform;
 			t.localPosition = source.localPosition;

@@ -11,14 +11,12 @@ namespace UnityEngine
 		public GameObject gameObject { get { return mGameObject; } }
 		public Transform transform { get { return mGameObject.transform; } }
 		public override string name { get { return mGameObject.name; } set { mGameObject.name = value; } }
-		public string tag { get { return mGameObject.tag; } set { mGameObject.tag = value; } }
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
 		public Component GetComponentInChildren(Type type) { return mGameObject.GetComponentInChildren(type); }
 		public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
@@ -26,12 +24,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public void SendMessage(string method) { mGameObject.SendMessage(method); }
-		public void SendMessage(string method, object value) { mGameObject.SendMessage(method, value); }
-		public void SendMessage(string method, SendMessageOptions options) { mGameObject.SendMessage(method, options); }
-		public void SendMessage(string method, object value, SendMessageOptions options) { mGameObject.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method) { mGameObject.BroadcastMessage(method); }
-		public void BroadcastMessage(string method, object value) { mGameObject.BroadcastMessage(method, value); }
-		public void BroadcastMessage(string method, object value, SendMessageOptions options) { mGameObject.BroadcastMessage(method, value, options); }
 
 		// Engine hooks: Awake-time work (MonoBehaviour: the Awake message; Animation/AudioSource:
 		// play automatically), per-frame work of engine components, copying engine state on Instantiate.

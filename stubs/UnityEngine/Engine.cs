@@ -20,7 +20,7 @@ namespace UnityEngine
 		static readonly List<PendingInvoke> sInvokes = new List<PendingInvoke>();
 		static readonly List<PendingDestroy> sDestroys = new List<PendingDestroy>();
 		static readonly Dictionary<(Type, string), Message[]> sMethods = new Dictionary<(Type, string), Message[]>();
-		internal static double sTime, sRealTime, sFixedAccum;
+		internal static double sTime, sFixedAccum;
 		internal static int sFrame;
 
 		class PendingInvoke { public MonoBehaviour Target; public string Method; public double Due; }
@@ -366,13 +366,12 @@ namespace UnityEngine
 			double dt = FrameSeconds * Time.timeScale;
 			sFrame++;
 			sTime += dt;
-			sRealTime += FrameSeconds;
 			Time.deltaTime = (float)dt;
 
 			RunStarts();
 			if (Time.timeScale > 0f)
 			{
-				double step = Math.Abs(Time.fixedDeltaTime - FrameSeconds) < 1e-6 ? FrameSeconds : Time.fixedDeltaTime;
+				double step = FrameSeconds;
 				sFixedAccum += dt;
 				while (sFixedAccum + Eps >= step)
 				{
@@ -404,7 +403,7 @@ namespace UnityEngine
 			sCoroutines.Clear();
 			sInvokes.Clear();
 			sDestroys.Clear();
-			sTime = sRealTime = sFixedAccum = 0;
+			sTime = sFixedAccum = 0;
 			sFrame = 0;
 			Time.timeScale = 1f;
 			Time.deltaTime = (float)FrameSeconds;

@@ -12,7 +12,6 @@ namespace UnityEngine
 		readonly Transform mTransform;
 
 		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
@@ -89,27 +88,25 @@ namespace UnityEngine
 		}
 		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
 		// Includes inactive children (the menus and effects look up parts that start hidden).
-		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(true); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		public T[] GetComponentsInChildren<T>()
 		{
 			List<T> list = new List<T>();
-			Collect(mTransform, includeInactive, list);
+			Collect(mTransform, list);
 			return list.ToArray();
 		}
-		static void Collect<T>(Transform t, bool includeInactive, List<T> list)
+		static void Collect<T>(Transform t, List<T> list)
 		{
-			if (t.mGameObject.mDestroyed || (!includeInactive && !t.mGameObject.activeInHierarchy)) return;
+			if (t.mGameObject.mDestroyed) return;
 			foreach (Component c in t.mGameObject.mComponents)
 				if (!c.mDestroyed && c is T tc) list.Add(tc);
-			foreach (Transform child in t.mChildren) Collect(child, includeInactive, list);
+			foreach (Transform child in t.mChildren) Collect(child, list);
 		}
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-					if (need != null && GetComponent(need) == null) AddComponent(need);
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			Component c = Engine.CreateComponent(this, type);
 			if (mLive && activeInHierarchy) Engine.Wake(c);
 			return c;
@@ -129,9 +126,6 @@ namespace UnityEngine
 			if (!found && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + method + " has no receiver! (" + name + ")");
 		}
-		public void BroadcastMessage(string method) { BroadcastMessage(method, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, object value) { BroadcastMessage(method, value, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string method, SendMessageOptions options) { BroadcastMessage(method, null, options); }
 		public void BroadcastMessage(string method, object value, SendMessageOptions options)
 		{
 			bool found = Broadcast(mTransform, method, value);

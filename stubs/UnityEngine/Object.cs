@@ -29,18 +29,6 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		/// <summary>The first component of that type on an active live object.</summary>
-		public static Object FindObjectOfType(System.Type type)
-		{
-			foreach (GameObject go in Engine.sObjects)
-				if (!go.mDestroyed && go.activeInHierarchy)
-				{
-					Component c = go.GetComponent(type);
-					if (c != null) return c;
-				}
-			return null;
-		}
-
 		public static Object Instantiate(Object original) { return Cloner.Instantiate(original); }
 	}
 }

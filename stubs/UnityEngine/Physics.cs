@@ -28,8 +28,6 @@ namespace UnityEngine
 	{
 		public Collider collider { get; }
 		public Collision(Collider collider) { this.collider = collider; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public static class Physics

@@ -33,9 +33,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Forgets the values in memory; the next use reads the file again (a restart).</summary>
-		public static void Reload() { sValues = null; }
-
 		public static void Save()
 		{
 			XElement root = new XElement("PlayerPrefs");
@@ -55,13 +52,10 @@ namespace UnityEngine
 		public static int GetInt(string key) { return Get(key, 0); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return Get(key, 0f); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
-		public static string GetString(string key) { return Get(key, ""); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
 		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 }

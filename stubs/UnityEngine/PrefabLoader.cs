@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): reads prefab files (Resources/<path>.prefab, XML) into
 // templates - GameObject trees that get no messages until Instantiate copies them.
-//   <GameObject name= tag= layer= active= position="x y z" rotation="euler x y z" scale="x y z">
+//   <GameObject name= tag= active= position="x y z" rotation="euler x y z" scale="x y z">
 //     <ComponentClass field="value" ...> <SerializableField a= .../> <ArrayField><Item .../></ArrayField> </ComponentClass>
 //     <GameObject ...> (children) </GameObject>
 //   </GameObject>
@@ -67,7 +67,7 @@ namespace UnityEngine
 			return ctx.Root;
 		}
 
-		static readonly string[] GameObjectAttributes = { "name", "tag", "layer", "active", "position", "rotation", "scale" };
+		static readonly string[] GameObjectAttributes = { "name", "tag", "active", "position", "rotation", "scale" };
 
 		static GameObject Build(XElement e, Transform parent, Context ctx, List<(Component, XElement)> pending)
 		{
@@ -75,7 +75,6 @@ namespace UnityEngine
 			ctx.Objects.Add(go);
 			foreach (XAttribute a in e.Attributes())
 				if (!GameObjectAttributes.Contains(a.Name.LocalName)) throw Error(ctx, "unknown GameObject attribute '" + a.Name.LocalName + "' on '" + go.name + "'");
-			if (e.Attribute("layer") != null) go.layer = (int)Parse(e.Attribute("layer").Value, typeof(int), ctx);
 			if (e.Attribute("tag") != null) go.tag = e.Attribute("tag").Value;
 			if (e.Attribute("active") != null) go.mActiveSelf = (bool)Parse(e.Attribute("active").Value, typeof(bool), ctx);
 			Transform t = go.transform;
@@ -171,7 +170,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{
 				FieldInfo f = t.GetField(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (f != null && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) return f;
+				if (f != null && f.IsPublic) return f;
 			}
 			PropertyInfo p = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
 			return p != null && p.CanWrite ? p : null;

@@ -2,7 +2,7 @@
 // the debug GUI - they hold values; nothing is drawn.
 namespace UnityEngine
 {
-	public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2 }
+	public enum TransparencySortMode { Default = 0, Orthographic = 2 }
 
 	public sealed class Camera : Behaviour
 	{

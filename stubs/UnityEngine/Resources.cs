@@ -11,22 +11,18 @@ namespace UnityEngine
 		readonly string mText;
 		internal TextAsset(string name, string text) { this.name = name; mText = text; }
 		public string text { get { return mText; } }
-		public override string ToString() { return mText; }
 	}
 
 	public static class Resources
 	{
-		/// <summary>Folder that Resources.Load reads; null means &lt;AppContext.BaseDirectory&gt;/Resources,
-		/// or ./Resources when that does not exist.</summary>
-		public static string RootPath;
-
 		static readonly Dictionary<string, TextAsset> sTexts = new Dictionary<string, TextAsset>();
 
+		/// <summary>Folder that Resources.Load reads: &lt;AppContext.BaseDirectory&gt;/Resources,
+		/// or ./Resources when that does not exist.</summary>
 		internal static string Root
 		{
 			get
 			{
-				if (RootPath != null) return RootPath;
 				string p = Path.Combine(AppContext.BaseDirectory, "Resources");
 				return Directory.Exists(p) ? p : Path.GetFullPath("Resources");
 			}

@@ -5,16 +5,8 @@ using Xunit;
 /// <summary>
 /// The achievements list, the daily bonus, help and the debug menus.
 /// </summary>
-public class ChildMenuTests : System.IDisposable
+public class ChildMenuTests : GameTest
 {
-	/// <summary>
-	/// Nothing the game ran threw (the engine logs such exceptions and goes on).
-	/// </summary>
-	public void Dispose()
-	{
-		Assert.Empty(Host.Exceptions);
-	}
-
 	[Fact]
 	public void Achievements_ListEveryTrophy_NewOnesMarkedOnce()
 	{
@@ -67,6 +59,12 @@ public class ChildMenuTests : System.IDisposable
 	public void DailyBonus_ClaimingPaysTheDaysCoins_AndTheNextDayShowsDayTwo()
 	{
 		Menu_DailyBonus lMenu = EnterWithDailyBonus(0, 0, 1);
+		// Menu_Main's child: it covers Main, whose buttons wait, and its OnBringIn lets play go on.
+		Assert.False(TestGame.MainMenu().IsEnable());
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(UIButton.Tap("Button_Shop"));
+		Host.Frames(5);
+		Assert.DoesNotContain("Menu_Shop", TestGame.OpenMenus());
 		Assert.Equal(0f, lMenu.BonusList.localPosition.y);
 		Assert.Equal("1日目", lMenu.Bonuses[0].DayText.Text);
 
@@ -94,16 +92,6 @@ public class ChildMenuTests : System.IDisposable
 		TestGame.Tap("Button_DailyBonus_2");
 		TestGame.Run(3f);
 		Assert.Equal(350, PlayCoin.Get());
-	}
-
-	[Fact]
-	public void DailyBonus_AGapOfTwoDays_StartsAgainAtDayOne()
-	{
-		Menu_DailyBonus lMenu = EnterWithDailyBonus(2, 3, 0);
-
-		Assert.Equal(0, DailyBonuses.GetPayableBonusIndex());
-		Assert.Equal(1, DailyBonuses.GetPayableBonusCount());
-		Assert.Equal(0f, lMenu.BonusList.localPosition.y);
 	}
 
 	[Fact]

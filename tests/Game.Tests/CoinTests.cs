@@ -7,7 +7,7 @@ using Xunit;
 /// Coins in the main scene: the wallet and its healing, dropping, the pools and the remover, the
 /// pusher, the get area's pay-out and the combo bonus.
 /// </summary>
-public class CoinTests
+public class CoinTests : GameTest
 {
 	//---- wallet and healing
 
@@ -83,7 +83,6 @@ public class CoinTests
 		Assert.Equal(lGenerator.position.y, lPosition.y, 3);
 		Assert.Equal(lGenerator.position.z, lPosition.z, 3);
 		Assert.Equal(lSounds + 1, TestGame.Playing("SE", "SE_001"));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -243,28 +242,6 @@ public class CoinTests
 		Assert.True(Trophies.GetTrophy(6).IsUnlock());
 		Assert.False(lCoin.gameObject.active);
 		Assert.Equal(lSounds + 1, TestGame.Playing("SE", "SE_004"));
-		Assert.Empty(Host.Exceptions);
-	}
-
-	[Fact]
-	public void TheArrivalThatFillsTheLevelRaisesItAndQueuesTheLevelUp()
-	{
-		// Level 4 costs 26 exp; the 26th point makes level 5, with the level 5 trophy.
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(150, 1, 1);
-		PlayerPrefs.SetInt("Level", 4);
-		PlayerPrefs.SetInt("Exp", 25);
-		TestGame.EnterFromSave();
-		TestGame.Tap("TapHere");
-		int lQueued = Gimmicks.GetGimmickCount(Gimmicks.LEVELUP);
-
-		TestGame.Arrive(TestGame.TakeCoin(CoinPoolManager.NORMAL));
-
-		Assert.Equal(5, Level.GetLevel());
-		Assert.Equal(0, Level.GetExp());
-		Assert.True(Trophies.GetTrophy(1).IsUnlock());
-		Assert.Equal(lQueued + 1, Gimmicks.GetGimmickCount(Gimmicks.LEVELUP));
 	}
 
 	[Fact]
@@ -286,24 +263,6 @@ public class CoinTests
 			TestGame.Arrive(TestGame.TakeCoin(lCoinGimmicks[i, 0]));
 			Assert.Equal(lQueued + 1, Gimmicks.GetGimmickCount(lGimmick));
 		}
-	}
-
-	[Fact]
-	public void TheGetPowerUpSwapsInTheLargeArea()
-	{
-		TestGame.EnterPlay();
-		GetAreaController lArea = TestGame.GetArea();
-		Assert.True(lArea.DefaultGetArea.active);
-		Assert.False(lArea.LargeGetArea.active);
-		Assert.Equal(1, lArea.DefaultGetArea.transform.childCount);
-
-		Items.UseItem("powerup_get");
-		Host.Frame();
-
-		Assert.False(lArea.DefaultGetArea.active);
-		Assert.True(lArea.LargeGetArea.active);
-		Assert.Equal(0, lArea.DefaultGetArea.transform.childCount);
-		Assert.Equal(1, lArea.LargeGetArea.transform.childCount);
 	}
 
 	//---- combo

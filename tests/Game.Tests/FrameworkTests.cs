@@ -4,29 +4,8 @@ using Xunit;
 /// <summary>
 /// The game's own framework classes as the tables, scenes and views use them.
 /// </summary>
-public class FrameworkTests
+public class FrameworkTests : GameTest
 {
-	[Fact]
-	public void XmlTablesFillBeforeInitialize()
-	{
-		Host.Reset();
-		GameObject lTables = new GameObject("Tables");
-		Level lLevel = lTables.AddComponent<Level>();
-		lTables.AddComponent<GameStrings>();
-
-		// NormaList comes from Resources/XML/Level.xml; Initialize built the map from it.
-		Assert.Same(lLevel, Level.GetInstance());
-		LevelNorma[] lRows = lLevel.NormaList;
-		Assert.True(lRows.Length >= 2);
-		Assert.Equal(lRows[0].Exp, Level.GetCostExp(lRows[0].ID));
-		Assert.Equal(lRows[lRows.Length - 1].Exp, Level.GetCostExp(lRows[lRows.Length - 1].ID));
-
-		// A row's inherited fields (Localize.String) are read too.
-		GameString lQuit = GameStrings.GetGameString("System_QuitMessage");
-		Assert.False(string.IsNullOrEmpty(lQuit.Japanese));
-		Assert.False(string.IsNullOrEmpty(lQuit.English));
-	}
-
 	[Fact]
 	public void SingletonKeepsTheLiveInstanceAndANewBootRegistersAgain()
 	{

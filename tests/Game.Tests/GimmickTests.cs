@@ -6,7 +6,7 @@ using Xunit;
 /// The gimmicks of the main scene: the queue and each gimmick, the goddess lottery and what it
 /// draws, and the prize and trophy effects.
 /// </summary>
-public class GimmickTests
+public class GimmickTests : GameTest
 {
 	//---- the queue and the gimmicks
 
@@ -43,7 +43,6 @@ public class GimmickTests
 		Assert.True(lWall == null);
 		Assert.Equal(0, Gimmicks.GetGimmickCount(Gimmicks.WALL));
 		Assert.NotNull(TestGame.EffectUI("UI_Bonus"));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -230,7 +229,6 @@ public class GimmickTests
 		TestGame.Run(2f);
 		Assert.Null(TestGame.Gimmick("Gimmick_CoinShower"));
 		Assert.Equal(lCoins + 6 * 5, TestGame.ActiveCoins(CoinPoolManager.NORMAL).Count);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -331,7 +329,6 @@ public class GimmickTests
 
 		Assert.Equal(1, StagesManager.GetLotteryCount());
 		Assert.Null(TestGame.EffectUI("UI_Bonus_Green"));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]

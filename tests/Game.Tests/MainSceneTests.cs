@@ -6,7 +6,7 @@ using Xunit;
 /// The main scene: entering it, Menu_Main's HUD and button bar, pausing under a child menu, the
 /// tutorial and the chapter-opening countdown.
 /// </summary>
-public class MainSceneTests
+public class MainSceneTests : GameTest
 {
 	private static string Text(Component aComponent)
 	{
@@ -36,7 +36,6 @@ public class MainSceneTests
 		Assert.Equal("150", Text(lMenu.CoinCount));
 		Assert.InRange(int.Parse(Text(lMenu.CoinWait)), 1, 20);
 		Assert.Equal("1", lMenu.LevelText.Text);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -121,7 +120,6 @@ public class MainSceneTests
 
 		Assert.Equal(Game.Scene.TITLE, SceneManager.GetCurrentScene());
 		Assert.Equal(149, PlayerPrefs.GetInt("Gold_Count", 0));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -227,7 +225,6 @@ public class MainSceneTests
 		Assert.Equal(1, StagesManager.GetStageID());
 		Assert.Equal(1, StagesManager.GetChapterID());
 		Assert.Equal(1, PlayerPrefs.GetInt("Chapter0", 0));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	/// <summary>

@@ -5,7 +5,7 @@ using Xunit;
 /// The menu framework as UI_Manager and the game drive it: menus cached under the UI root, taps
 /// by name, dialog answers, a covering child, the back key under a purchase dialog.
 /// </summary>
-public class MenuTests
+public class MenuTests : GameTest
 {
 	/// <summary>
 	/// Stands where a game object waits for a dialog: keeps what OnDialogFinish brought.
@@ -73,26 +73,6 @@ public class MenuTests
 
 		TestGame.Tap("Button_Back");
 		Assert.False(lHelp.IsBoot());
-		Assert.Empty(Host.Exceptions);
-	}
-
-	[Fact]
-	public void AMenuBootedForABootedMenuIsItsChild_TheDailyBonusCoversMainWithoutPausing()
-	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(200, 1, 1);
-		PlayerPrefs.SetString("DB_LastDate", System.DateTime.Now.Date.ToString());
-		PlayerPrefs.SetInt("DB_Count", 1);
-		TestGame.EnterFromSave();
-
-		// Menu_Main boots it with itself as the resume object; its OnBringIn lets play go on.
-		Assert.Contains("Menu_DailyBonus", TestGame.OpenMenus());
-		Assert.False(TestGame.MainMenu().IsEnable());
-		Assert.Equal(1f, Time.timeScale);
-		Assert.True(UIButton.Tap("Button_Shop"));
-		Host.Frames(5);
-		Assert.DoesNotContain("Menu_Shop", TestGame.OpenMenus());
 	}
 
 	[Fact]

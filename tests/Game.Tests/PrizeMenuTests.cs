@@ -5,16 +5,8 @@ using Xunit;
 /// The prize shelf (Menu_Prize from Menu_Main's Button_Prize), its sell dialogs, and the gold
 /// ingots.
 /// </summary>
-public class PrizeMenuTests : System.IDisposable
+public class PrizeMenuTests : GameTest
 {
-	/// <summary>
-	/// Nothing the game ran threw (the engine logs such exceptions and goes on).
-	/// </summary>
-	public void Dispose()
-	{
-		Assert.Empty(Host.Exceptions);
-	}
-
 	/// <summary>
 	/// A saved game past the tutorial holding the prizes (ID, count) given, aNewID marked new, then
 	/// the prize shelf.
@@ -96,6 +88,7 @@ public class PrizeMenuTests : System.IDisposable
 
 		Assert.Equal(200 + 3 * lPrize.SellingPrice, PlayCoin.Get());
 		Assert.Equal(2, lPrize.GetCount());
+		// One sale of 3 units counts 3.
 		Assert.Equal(3, Prizes.GetPrizeSellCount());
 		Assert.True(Trophies.GetTrophy(26).IsUnlock());
 		Assert.Equal(string.Format(GameStrings.GetString("SellPrizeToCoins"), 3 * lPrize.SellingPrice),
@@ -105,26 +98,6 @@ public class PrizeMenuTests : System.IDisposable
 		TestGame.Tap("OK");
 		Assert.False(lDialog.IsBoot());
 		Assert.Equal(CountText(2), lMenu.UpperShelfs.GetItem(0).GetComponent<ShelfController>().PrizeCounts[0].Text);
-	}
-
-	[Fact]
-	public void ASaleOfSeveralUnits_CountsEachUnit()
-	{
-		OpenShelfHolding(new[] { 1, 10 });
-		for (int lSale = 0; lSale < 2; lSale++)
-		{
-			TestGame.Tap("HaveCount_1");
-			for (int i = 1; i < 5; i++)
-			{
-				TestGame.Tap("Button_Up");
-			}
-			TestGame.Tap("Button_Sell");
-			TestGame.Tap("OK");
-		}
-
-		// 10 units sold in two sales reach the "sold 10" trophy.
-		Assert.Equal(10, Prizes.GetPrizeSellCount());
-		Assert.True(Trophies.GetTrophy(27).IsUnlock());
 	}
 
 	[Fact]

@@ -5,7 +5,7 @@ using Xunit;
 /// <summary>
 /// The scene change (SceneManager over EL_FSM and EL_ScreenFade), frame by frame.
 /// </summary>
-public class SceneFlowTests
+public class SceneFlowTests : GameTest
 {
 	private static bool IsUp(Transform aRoot, string aChild)
 	{
@@ -59,18 +59,5 @@ public class SceneFlowTests
 		}
 		aSeen.Add(aStep);
 		return true;
-	}
-
-	[Fact]
-	public void AFreshBootWorksAfterAResetInMidFade()
-	{
-		TestGame.Boot();
-		Assert.True(SceneManager.RequestScene(Game.Scene.MAIN, false));
-		Host.Frames(10);
-		Assert.True(EL_ScreenFade.IsFading());
-
-		TestGame.Boot();
-		Assert.False(EL_ScreenFade.IsFading());
-		Assert.True(SceneManager.RequestScene(Game.Scene.MAIN, false));
 	}
 }

@@ -5,16 +5,8 @@ using Xunit;
 /// <summary>
 /// The shop (Menu_Shop from Menu_Main's Button_Shop), its power-ups and the in-app purchases.
 /// </summary>
-public class ShopTests : System.IDisposable
+public class ShopTests : GameTest
 {
-	/// <summary>
-	/// Nothing the game ran threw (the engine logs such exceptions and goes on).
-	/// </summary>
-	public void Dispose()
-	{
-		Assert.Empty(Host.Exceptions);
-	}
-
 	private static Menu_Shop OpenShop()
 	{
 		TestGame.Tap("Button_Shop");

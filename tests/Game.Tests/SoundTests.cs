@@ -5,7 +5,7 @@ using Xunit;
 /// SoundManager and Sound: BGM per scene with fades, one-shot SEs, volumes and on/off switches,
 /// through the real sound prefabs and the frame loop.
 /// </summary>
-public class SoundTests
+public class SoundTests : GameTest
 {
 	/// <summary>
 	/// The first sound under SoundManager's "BGM" or "SE" holder whose name starts with aName.

@@ -5,7 +5,7 @@ using Xunit;
 /// The story: chapters and stages, the story acts, the dragon battle and the finale, and the
 /// stage's light, camera and review prompt.
 /// </summary>
-public class StoryTests
+public class StoryTests : GameTest
 {
 	private static void EnterSaved(int aStage, int aChapter, int aDragonHP)
 	{
@@ -90,7 +90,6 @@ public class StoryTests
 		Assert.Equal(6, TestGame.LitLamps());
 		TestGame.Run(1.1f);
 		Assert.True(lBanner == null);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -180,7 +179,6 @@ public class StoryTests
 		Host.SetMouse(false, 240f, TestGame.DROP_Y);
 		Host.Frame();
 		Assert.Equal(lCoins + 1, TestGame.ActiveCoins(CoinPoolManager.NORMAL).Count);
-		Assert.Empty(Host.Exceptions);
 	}
 
 	[Fact]
@@ -224,7 +222,6 @@ public class StoryTests
 		Assert.Equal(1, PlayerPrefs.GetInt("IsClear", 0));
 		Assert.Equal(1, PlayerPrefs.GetInt("Stage0", 0));
 		Assert.Equal(0, PlayerPrefs.GetInt("Chapter0", -1));
-		Assert.Empty(Host.Exceptions);
 	}
 
 	//---- light, camera, review
@@ -317,7 +314,6 @@ public class StoryTests
 		// Native.OpenReviews goes to Android, where there is no Java VM here: nothing happens.
 		TestGame.Tap("Yes");
 		Assert.DoesNotContain("Dialog_Common", TestGame.OpenMenus());
-		Assert.Empty(Host.Exceptions);
 
 		// Asked once: a second arrival at stage 2 asks nothing.
 		Host.ApplicationQuit();

@@ -10,7 +10,7 @@ using Xunit;
 /// The data tables (Resources/XML) as the game's singletons load them, and the jobs that run on
 /// them: level, strings, power-ups, prizes, trophies, daily bonus, save and load.
 /// </summary>
-public class TableTests
+public class TableTests : GameTest
 {
 	private static readonly TrophyType[] TIERED_TYPES = {
 		TrophyType.PLAYER_LEVEL, TrophyType.COIN_COUNT, TrophyType.GOLD_INGOT_COUNT,
@@ -86,6 +86,9 @@ public class TableTests
 
 		TestGame.Run(1f);
 		Assert.InRange(lSeconds[(int)ItemType.GET], lDuration - 1.05f, lDuration - 0.95f);
+		// The large area holds the get area now.
+		Assert.Equal(0, lArea.DefaultGetArea.transform.childCount);
+		Assert.Equal(1, lArea.LargeGetArea.transform.childCount);
 
 		lSeconds[(int)ItemType.GET] = 0.5f;
 		TestGame.Run(1f);
@@ -93,7 +96,7 @@ public class TableTests
 		Assert.False(Items.IsItemEffect(ItemType.GET));
 		Assert.False(lArea.LargeGetArea.active);
 		Assert.True(lArea.DefaultGetArea.active);
-		Assert.Empty(Host.Exceptions);
+		Assert.Equal(1, lArea.DefaultGetArea.transform.childCount);
 	}
 
 	[Fact]

@@ -20,10 +20,12 @@ public static partial class TestGame
 	}
 
 	/// <summary>
-	/// A restart of the app that keeps the save (PlayerPrefs): the title scene up.
+	/// A restart of the app that keeps the save (PlayerPrefs): the title scene up. The run before
+	/// must not have thrown (the reset clears Host.Exceptions).
 	/// </summary>
 	public static void Restart()
 	{
+		Assert.Empty(Host.Exceptions);
 		Host.Reset();
 		Object.Instantiate(Resources.Load(BOOT_PREFAB, typeof(GameInitializer)));
 		// GameInitializer.Start requests the first scene.

@@ -6,7 +6,7 @@ using Xunit;
 /// Boot, the title screen, the credits, the quit dialog, saving across a restart and the
 /// resolution adaptation, through the real boot object and prefabs.
 /// </summary>
-public class TitleTests
+public class TitleTests : GameTest
 {
 	private static Transform UIRoot()
 	{
@@ -41,7 +41,6 @@ public class TitleTests
 		Assert.Equal(1, TestGame.Playing("BGM", "BGM_001"));
 		Assert.True(UI_Manager.IsQuitDialogEnable());
 		Assert.Equal(Vector3.one, UIRoot().localScale);
-		Assert.Empty(Host.Exceptions);
 		// The title is not requested again, except as a reload.
 		Assert.False(SceneManager.RequestScene(Game.Scene.TITLE, false));
 	}
@@ -90,7 +89,6 @@ public class TitleTests
 		Assert.NotEqual(Quaternion.identity, lTitle.SecondChapterButton.localRotation);
 		Assert.Equal(0, lTitle.NewLocator.GetChildCount());
 
-		Host.Reset();
 		PlayerPrefs.SetInt("IsClear", 1);
 		PlayerPrefs.SetInt("Stage1", 2);
 		PlayerPrefs.SetInt("Chapter1", 1);
