@@ -166,6 +166,16 @@ public class TableTests : GameTest
 	}
 
 	[Fact]
+	public void TheGameSavesItselfEveryAutoSaveSpan()
+	{
+		TestGame.EnterMainSaved(300);
+		PlayCoin.Set(4321);
+		Assert.Equal(300, PlayerPrefs.GetInt("Gold_Count", 0));
+		Host.Seconds(GameData.GetInstance().AutoSaveSpan);
+		Assert.Equal(4321, PlayerPrefs.GetInt("Gold_Count", 0));
+	}
+
+	[Fact]
 	public void SaveAndLoadRestoreTheProgressAndResetEmptiesIt()
 	{
 		TestGame.EnterMainSaved(300, 2, 1);
