@@ -16,7 +16,7 @@ public class SceneFlowTests : GameTest
 	public void MainToTitleRunsInOrderAndRefusesASecondRequest()
 	{
 		TestGame.Boot();
-		Assert.True(SceneManager.RequestScene(Game.Scene.MAIN, false));
+		TestGame.Tap("Button_Chapter1");
 		TestGame.RunUntilSceneChanged();
 		Transform lUI = UI_Manager.GetInstance().transform;
 		Transform lMainRoot = SceneManager.GetInstance().transform.FindChild("MAIN");
