@@ -10,7 +10,7 @@ public class ChildMenuTests : GameTest
 	[Fact]
 	public void Achievements_ListEveryTrophy_NewOnesMarkedOnce()
 	{
-		TestGame.EnterSavedWith(() =>
+		TestGame.EnterMainSaved(aKeys: () =>
 		{
 			PlayerPrefs.SetInt("Trophy_000", 1);
 			PlayerPrefs.SetInt("Trophy_000IsNew", 1);
@@ -44,7 +44,7 @@ public class ChildMenuTests : GameTest
 	/// </summary>
 	private static Menu_DailyBonus EnterWithDailyBonus(int aDaysAgo, int aIndex, int aCount)
 	{
-		TestGame.EnterSavedWith(() =>
+		TestGame.EnterMainSaved(aKeys: () =>
 		{
 			PlayerPrefs.SetString("DB_LastDate", DateTime.Now.Date.AddDays(-aDaysAgo).ToString());
 			PlayerPrefs.SetInt("DB_Index", aIndex);

@@ -109,11 +109,7 @@ public class CoinTests : GameTest
 	[Fact]
 	public void SpendingCoinsDoesNotCountAsCoinsGot()
 	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(150, 1, 1);
-		PlayerPrefs.SetInt("Gold_TotalCount", 98);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(150, aKeys: () => PlayerPrefs.SetInt("Gold_TotalCount", 98));
 		TestGame.Tap("TapHere");
 
 		TestGame.DropCoinAt(240f);
@@ -224,11 +220,7 @@ public class CoinTests : GameTest
 	[Fact]
 	public void ACoinArrivingPaysOneCoinAndOneExpAndChecksTheCoinTrophies()
 	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(150, 1, 1);
-		PlayerPrefs.SetInt("Gold_TotalCount", 99);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(150, aKeys: () => PlayerPrefs.SetInt("Gold_TotalCount", 99));
 		TestGame.Tap("TapHere");
 		Transform lCoin = TestGame.TakeCoin(CoinPoolManager.NORMAL);
 		int lExp = Level.GetExp();

@@ -303,11 +303,7 @@ public class GimmickTests : GameTest
 	[Fact]
 	public void AfterLotteryMaxDrawsInTheChapterTheDrawIsTheStory()
 	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(200, 1, 1);
-		PlayerPrefs.SetInt("LotteryCount0", 8);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(aKeys: () => PlayerPrefs.SetInt("LotteryCount0", 8));
 		TestGame.Tap("TapHere");
 		Assert.Equal(8, GoddessLotteries.GetLottery("1-1").LotteryMax);
 		TestGame.SetLottery("1-1", 0, 0, 20, 0);
@@ -407,12 +403,11 @@ public class GimmickTests : GameTest
 	public void TrophiesWonTogetherPopUpOneAfterAnother()
 	{
 		// A save that has the prize-count trophies up to 10 prizes (13, 14: list entries 12, 13).
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(200, 1, 1);
-		PlayerPrefs.SetInt("Trophy_012", 1);
-		PlayerPrefs.SetInt("Trophy_013", 1);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(aKeys: () =>
+		{
+			PlayerPrefs.SetInt("Trophy_012", 1);
+			PlayerPrefs.SetInt("Trophy_013", 1);
+		});
 
 		// One of every prize: the nine completion trophies at once.
 		Prizes.UseGoldIngot();

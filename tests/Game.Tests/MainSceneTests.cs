@@ -41,12 +41,11 @@ public class MainSceneTests : GameTest
 	[Fact]
 	public void TheHudFollowsCoinsWaitLevelLotteriesIngotsAndItemTimers()
 	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(150, 1, 1);
-		PlayerPrefs.SetInt("GoldIngot_Count", 2);
-		PlayerPrefs.SetInt("Exp", 19);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(150, aKeys: () =>
+		{
+			PlayerPrefs.SetInt("GoldIngot_Count", 2);
+			PlayerPrefs.SetInt("Exp", 19);
+		});
 		TestGame.Tap("TapHere");
 		Menu_Main lMenu = TestGame.MainMenu();
 		Transform lGaugeBar = lMenu.LevelGauge.transform.GetChild(0);

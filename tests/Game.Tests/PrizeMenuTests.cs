@@ -13,7 +13,7 @@ public class PrizeMenuTests : GameTest
 	/// </summary>
 	private static Menu_Prize OpenShelfHolding(int[] aIDsAndCounts, int aNewID = 0)
 	{
-		TestGame.EnterSavedWith(() =>
+		TestGame.EnterMainSaved(aKeys: () =>
 		{
 			for (int i = 0; i < aIDsAndCounts.Length; i += 2)
 			{
@@ -186,7 +186,7 @@ public class PrizeMenuTests : GameTest
 	[Fact]
 	public void GoldIngotYes_SpendsAnIngotForOneOfEveryPrize()
 	{
-		TestGame.EnterSavedWith(() => PlayerPrefs.SetInt("GoldIngot_Count", 1));
+		TestGame.EnterMainSaved(aKeys: () => PlayerPrefs.SetInt("GoldIngot_Count", 1));
 
 		TestGame.Tap("GoldIngot");
 		Dialog_SellGoldIngot lDialog = TestGame.Menu<Dialog_SellGoldIngot>("Dialog_SellGoldIngot");

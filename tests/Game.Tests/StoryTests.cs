@@ -9,11 +9,7 @@ public class StoryTests : GameTest
 {
 	private static void EnterSaved(int aStage, int aChapter, int aDragonHP)
 	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		TestGame.SaveAfterTutorial(200, aStage, aChapter);
-		PlayerPrefs.SetInt("DragonHp", aDragonHP);
-		TestGame.EnterFromSave();
+		TestGame.EnterMainSaved(200, aStage, aChapter, () => PlayerPrefs.SetInt("DragonHp", aDragonHP));
 		TestGame.Tap("TapHere");
 	}
 

@@ -55,19 +55,6 @@ public static partial class TestGame
 	}
 
 	/// <summary>
-	/// A start from a save past the tutorial (200 coins, chapter 1-1, no daily bonus pending) to
-	/// which aKeys adds its own keys; on until the main scene and Menu_Main are up.
-	/// </summary>
-	public static void EnterSavedWith(System.Action aKeys)
-	{
-		Host.Reset();
-		PlayerPrefs.DeleteAll();
-		SaveAfterTutorial(200, 1, 1);
-		aKeys();
-		EnterFromSave();
-	}
-
-	/// <summary>
 	/// Writes the keys GameData.Load reads for prize aID (held aCount times, unlocked).
 	/// </summary>
 	public static void SavePrize(int aID, int aCount, bool aIsNew = false)

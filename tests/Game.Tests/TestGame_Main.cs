@@ -27,14 +27,19 @@ public static partial class TestGame
 
 	/// <summary>
 	/// A start from a save made after the tutorial (the game's own save keys), at the given coins
-	/// and chapter, with no daily bonus pending; on until the main scene and Menu_Main are up.
+	/// and chapter, with no daily bonus pending, to which aKeys (if given) adds its own keys; on
+	/// until the main scene and Menu_Main are up.
 	/// The tap-here effect is still shown (coins can not be dropped yet): see EnterPlay.
 	/// </summary>
-	public static void EnterMainSaved(int aCoins = 200, int aStage = 1, int aChapter = 1)
+	public static void EnterMainSaved(int aCoins = 200, int aStage = 1, int aChapter = 1, Action aKeys = null)
 	{
 		Host.Reset();
 		PlayerPrefs.DeleteAll();
 		SaveAfterTutorial(aCoins, aStage, aChapter);
+		if (aKeys != null)
+		{
+			aKeys();
+		}
 		EnterFromSave();
 	}
 
