@@ -23,25 +23,13 @@ public class UIButton : MonoBehaviour
         sButtons.RemoveAll(aButton => aButton == null);
         foreach (UIButton aButton in sButtons)
         {
-            if (aButton.name == aName && IsActive(aButton.transform))
+            if (aButton.name == aName && aButton.gameObject.active)
             {
                 aButton.Press();
                 return true;
             }
         }
         return false;
-    }
-
-    private static bool IsActive(Transform aTransform)
-    {
-        for (; aTransform != null; aTransform = aTransform.parent)
-        {
-            if (aTransform.gameObject.active == false)
-            {
-                return false;
-            }
-        }
-        return true;
     }
 
     private void Awake()

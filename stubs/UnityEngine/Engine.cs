@@ -42,11 +42,14 @@ namespace UnityEngine
 			if (c.mAwoken || c.mDestroyed) return;
 			c.mAwoken = true;
 			c.EngineAwake();
-			if (c is Behaviour b && b.enabled && !c.mDestroyed && b.gameObject.activeInHierarchy)
-			{
-				c.mEnabledCalled = true;
-				if (c is MonoBehaviour) Send(c, "OnEnable", null);
-			}
+			if (c is Behaviour b && b.enabled && !c.mDestroyed && b.gameObject.activeInHierarchy) SetEnabledCalled(c, true);
+		}
+
+		// Notes the behaviour as enabled or not and sends a script OnEnable / OnDisable.
+		static void SetEnabledCalled(Component c, bool on)
+		{
+			c.mEnabledCalled = on;
+			if (c is MonoBehaviour) Send(c, on ? "OnEnable" : "OnDisable", null);
 		}
 
 		internal static void MakeLive(GameObject go)
@@ -73,19 +76,11 @@ namespace UnityEngine
 					if (now)
 					{
 						if (!c.mAwoken) Wake(c);
-						else if (c is Behaviour b && b.enabled && !c.mEnabledCalled)
-						{
-							c.mEnabledCalled = true;
-							if (c is MonoBehaviour) Send(c, "OnEnable", null);
-						}
+						else if (c is Behaviour b && b.enabled && !c.mEnabledCalled) SetEnabledCalled(c, true);
 					}
 					else
 					{
-						if (c.mEnabledCalled)
-						{
-							c.mEnabledCalled = false;
-							if (c is MonoBehaviour) Send(c, "OnDisable", null);
-						}
+						if (c.mEnabledCalled) SetEnabledCalled(c, false);
 						if (c is MonoBehaviour mb) StopCoroutines(mb);
 					}
 				}
@@ -95,16 +90,8 @@ namespace UnityEngine
 		internal static void EnabledChanged(Behaviour b)
 		{
 			if (!b.mAwoken || !b.isActiveAndEnabled && !b.mEnabledCalled) return;
-			if (b.enabled && !b.mEnabledCalled && b.isActiveAndEnabled)
-			{
-				b.mEnabledCalled = true;
-				if (b is MonoBehaviour) Send(b, "OnEnable", null);
-			}
-			else if (!b.enabled && b.mEnabledCalled)
-			{
-				b.mEnabledCalled = false;
-				if (b is MonoBehaviour) Send(b, "OnDisable", null);
-			}
+			if (b.enabled && !b.mEnabledCalled && b.isActiveAndEnabled) SetEnabledCalled(b, true);
+			else if (!b.enabled && b.mEnabledCalled) SetEnabledCalled(b, false);
 		}
 
 		internal static void Walk(Transform t, Action<Transform> action)
@@ -321,7 +308,7 @@ namespace UnityEngine
 			{
 				StopCoroutines(mb);
 				CancelInvoke(mb, null);
-				if (c.mEnabledCalled) { c.mEnabledCalled = false; Send(c, "OnDisable", null); }
+				if (c.mEnabledCalled) SetEnabledCalled(c, false);
 				if (c.mAwoken) Send(c, "OnDestroy", null);
 			}
 		}

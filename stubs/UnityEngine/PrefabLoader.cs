@@ -137,12 +137,13 @@ namespace UnityEngine
 			{
 				string name = a.Name.LocalName;
 				if (target is Animation && name == "clips") continue;
-				SetMember(target, name, Parse(a.Value, MemberType(type, name, ctx), ctx), ctx);
+				MemberInfo m = Member(type, name, ctx);
+				SetMember(target, m, Parse(a.Value, MemberType(m), ctx));
 			}
 			foreach (XElement child in e.Elements())
 			{
-				string name = child.Name.LocalName;
-				Type ft = MemberType(type, name, ctx);
+				MemberInfo m = Member(type, child.Name.LocalName, ctx);
+				Type ft = MemberType(m);
 				Type item = ItemType(ft);
 				object value;
 				if (item == null)
@@ -161,11 +162,11 @@ namespace UnityEngine
 					}
 					value = MakeList(ft, item, items);
 				}
-				SetMember(target, name, value, ctx);
+				SetMember(target, m, value);
 			}
 		}
 
-		static MemberInfo Member(Type type, string name)
+		static MemberInfo Member(Type type, string name, Context ctx)
 		{
 			for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 			{
@@ -173,16 +174,14 @@ namespace UnityEngine
 				if (f != null && f.IsPublic) return f;
 			}
 			PropertyInfo p = type.GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-			return p != null && p.CanWrite ? p : null;
+			return p != null && p.CanWrite ? p : throw Error(ctx, "unknown field '" + name + "' of " + type.Name);
 		}
-		static Type MemberType(Type type, string name, Context ctx)
+		static Type MemberType(MemberInfo m)
 		{
-			MemberInfo m = Member(type, name) ?? throw Error(ctx, "unknown field '" + name + "' of " + type.Name);
 			return m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
 		}
-		static void SetMember(object target, string name, object value, Context ctx)
+		static void SetMember(object target, MemberInfo m, object value)
 		{
-			MemberInfo m = Member(target.GetType(), name);
 			if (m is FieldInfo f) f.SetValue(target, value);
 			else ((PropertyInfo)m).SetValue(target, value);
 		}
