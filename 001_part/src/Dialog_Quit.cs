@@ -14,4 +14,11 @@ public class Dialog_Quit : ELEZ_Dialog
 
         base.Terminate();
     }
+
+    /// <summary>
+    /// The answer is this dialog's own: the menu it was booted over only waits for it to close.
+    /// </summary>
+    protected override void ReturnResult()
+    {
+    }
 }

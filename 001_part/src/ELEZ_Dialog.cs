@@ -4,8 +4,8 @@ using UnityEngine;
 /// ダイアログ
 /// Setup gives the message, shown by the SpriteText on the child "Message", and the buttons to
 /// show by UI_Manager.DIALOG_* ID: the children "Cancel", "OK", "Yes" and "No"; the others are
-/// hidden. A press on one of them sets the result to its ID and closes the dialog, and the resume
-/// object then gets OnDialogFinish(this dialog).
+/// hidden. A press on one of them sets the result to its ID and closes the dialog, and ReturnResult
+/// then sends the resume object OnDialogFinish(this dialog).
 /// </summary>
 public class ELEZ_Dialog : ELEZ_Menu
 {
@@ -56,7 +56,12 @@ public class ELEZ_Dialog : ELEZ_Menu
 	public override void Terminate()
 	{
 		base.Terminate();
+		ReturnResult();
+	}
 
+	/// <summary>結果を再開先に返す</summary>
+	protected virtual void ReturnResult()
+	{
 		// 再開先に受け手が無いこともある（Products）
 		mResumeObject.SendMessage( "OnDialogFinish", this, SendMessageOptions.DontRequireReceiver );
 	}

@@ -94,6 +94,9 @@ public class GetAreaController : MonoBehaviour
         }
         this.mDiameter = this.Radius * 2f;
         this.CreateGetArea(false);
+        // 前のシーンで演出中に抜けた景品の連鎖を残さない
+        sIsGetPrizeEffect = false;
+        sGetPrizeCount = 0;
 
         this.mEffectsArray = new Animation[GetAreaEffectCountMax];
         for (int i = 0; i < GetAreaEffectCountMax; i++)

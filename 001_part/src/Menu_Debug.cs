@@ -207,6 +207,7 @@ public class Menu_Debug : ELEZ_Menu
 			
 			if ( aGroup.name == "ResetGame" )
 			{
+				this.Terminate();
 				GameData.Reset();
 				SceneManager.RequestScene( Game.Scene.TITLE, true );
 			}

@@ -147,6 +147,14 @@ public class Menu_Help : ELEZ_Menu
     }
 
     /// <summary>
+    /// 同じオブジェクトの UI_Scroll が読んだドラッグの速度でスクロールする
+    /// </summary>
+    private void Update()
+    {
+        OnScroll(GetComponent<UI_Scroll>().GetVelocity().y);
+    }
+
+    /// <summary>
     /// スクロール処理
     /// </summary>
     /// <param name="iVelocity">スクロール速度</param>

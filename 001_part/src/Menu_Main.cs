@@ -576,15 +576,15 @@ public class Menu_Main : ELEZ_Menu
                 return;
             }
 
-            //　コインの生成を再開させる
-            CoinGenerator.SetCanCoinGenerate(true);
-
             //　表示していない場合
             if (mTapHereEffect == null)
             {
                 //　何もしない
                 return;
             }
+
+            //　コインの生成を再開させる
+            CoinGenerator.SetCanCoinGenerate(true);
 
             // 隠蔽する
             Transform removeEffect = mTapHereEffect;

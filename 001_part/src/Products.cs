@@ -55,7 +55,7 @@ public class Products : EL_XMLImportSingleton<Products>
 
 		sPurchases = new Queue<Purchase>();
 
-		sIsOpenDialog = true;
+		sIsOpenDialog = false;
 
 		Load();
 

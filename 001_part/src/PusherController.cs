@@ -90,7 +90,7 @@ public class PusherController : MonoBehaviour {
     }
 
     private void OnGameActiveChange(bool iActive) {
-        sIsMovable = iActive;
+        this.enabled = iActive;
     }
 
     public static void SetMovable(bool iMovable) {

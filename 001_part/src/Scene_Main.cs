@@ -84,6 +84,9 @@ public class Scene_Main : Scene
     {
         ELEZ_Menu aMenu;
 
+        // アイテムのタイマーはメインシーンでだけ動かす
+        Items.SetTimerActive(false);
+
         // The false argument is passed when the menu may already be gone; a null result is
         // skipped.
         aMenu = UI_Manager.GetMenu<ELEZ_Menu>(MENU_MAIN, false);
@@ -101,6 +104,8 @@ public class Scene_Main : Scene
     /// </summary>
     public override int Interrupt(int iParameter)
     {
+        // 購入結果のダイアログは遷移を終えたメインシーンでだけ出す
+        Products.SetIsOpenDialog(iParameter == INTERRUPT_FADE_IN_FINISH);
         return base.Interrupt(iParameter);
     }
 }

@@ -105,7 +105,7 @@ public class UI_Manager : EL_Singleton<UI_Manager>
         {
             return false;
         }
-        // Quit dialog returns DIALOG_YES or DIALOG_NO to the resume object.
+        // The resume menu waits under the quit dialog; the answer stays with Dialog_Quit.
         if(aDialog.Setup(aMessage, new int[]{DIALOG_YES, DIALOG_NO}) == false)
         {
             return false;

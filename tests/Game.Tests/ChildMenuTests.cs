@@ -67,6 +67,11 @@ public class ChildMenuTests : GameTest
 		Assert.DoesNotContain("Menu_Shop", TestGame.OpenMenus());
 		Assert.Equal(0f, lMenu.BonusList.localPosition.y);
 		Assert.Equal("1日目", lMenu.Bonuses[0].DayText.Text);
+		// The quit dialog over it, answered No, leaves it as it was.
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame();
+		TestGame.Tap("No");
+		TestGame.Run(1f);
 
 		TestGame.Tap("Button_DailyBonus_1");
 		TestGame.Run(3f);
@@ -132,6 +137,17 @@ public class ChildMenuTests : GameTest
 		Assert.Equal(1f, SoundManager.GetVolumeSE());
 		Assert.True(lHelp.Button_SE.GetState());
 
+		// A drag up moves the text up, and it stops at its limits.
+		Transform lText = lHelp.ScrollLocator;
+		TestGame.Drag(240f, 300f, 240f, 400f);
+		Assert.InRange(lText.localPosition.y, 100f, 1199f);
+		TestGame.Drag(240f, 100f, 240f, 700f);
+		TestGame.Drag(240f, 100f, 240f, 700f);
+		Assert.Equal(lHelp.ScrollYMax, lText.localPosition.y);
+		TestGame.Drag(240f, 700f, 240f, 100f);
+		TestGame.Drag(240f, 700f, 240f, 100f);
+		Assert.Equal(lHelp.ScrollYMin, lText.localPosition.y);
+
 		TestGame.Tap("Button_Back");
 		Assert.False(lHelp.IsBoot());
 		Assert.Equal(1f, Time.timeScale);
@@ -140,9 +156,8 @@ public class ChildMenuTests : GameTest
 	private static Menu_Debug OpenDebugMenu()
 	{
 		TestGame.EnterMainSaved(aCoins: 200);
-		// Nothing in the shipped menus opens it: its own entry point does.
-		Assert.True(GameDebug.BootDebugMenu(TestGame.MainMenu().gameObject));
-		Host.Frames(5);
+		TestGame.Tap("Button_Debug");
+		Assert.True(GameDebug.IsDebugMenu());
 		return TestGame.Menu<Menu_Debug>("Menu_Debug");
 	}
 
@@ -171,7 +186,15 @@ public class ChildMenuTests : GameTest
 		Assert.False(PlayerPrefs.HasKey("Tutorial"));
 		Assert.False(Tutorial.IsFinish());
 		Assert.Equal(200, PlayCoin.Get());
+		Assert.DoesNotContain("Menu_Debug", TestGame.OpenMenus());
+		Assert.Equal(1f, Time.timeScale);
+
+		// The next game runs the tutorial.
+		TestGame.Tap("Button_Chapter1");
+		TestGame.RunUntilMain();
+		Assert.True(TestGame.RunUntil(() => TestGame.Menu<Dialog_Tutorial>("Dialog_Tutorial") != null, 10f));
 	}
+
 
 	[Fact]
 	public void DebugRender_ShowsFrameStatistics()
@@ -192,5 +215,11 @@ public class ChildMenuTests : GameTest
 		TestGame.Tap("DebugRender");
 		Assert.False(lRender.IsBoot());
 		Assert.False(GameDebug.IsDebugRender());
+
+		// Close returns to play.
+		Assert.Equal(0f, Time.timeScale);
+		TestGame.Tap("Close");
+		Assert.False(lMenu.IsBoot());
+		Assert.Equal(1f, Time.timeScale);
 	}
 }

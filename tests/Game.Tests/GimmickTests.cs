@@ -389,6 +389,24 @@ public class GimmickTests : GameTest
 		Assert.Null(TestGame.EffectUI("UI_PrizeOpen"));
 	}
 
+	[Fact]
+	public void ATreasureAfterLeavingMidPrize_StillDrawsItsPrize()
+	{
+		TestGame.EnterPlay();
+		TestGame.Arrive(TestGame.TakeCoin(CoinPoolManager.TREASURE));
+		TestGame.Tap("Button_Title");
+		TestGame.Tap("Yes");
+		TestGame.RunUntilSceneChanged();
+		TestGame.Tap("Button_Chapter1");
+		TestGame.RunUntilMain();
+		TestGame.Tap("TapHere");
+
+		TestGame.Arrive(TestGame.TakeCoin(CoinPoolManager.TREASURE));
+		TestGame.Run(2.1f);
+		Assert.NotNull(TestGame.EffectUI("UI_PrizeOpen"));
+		Assert.Equal(1, PrizesGot());
+	}
+
 	private static int PrizesGot()
 	{
 		int lCount = 0;

@@ -257,6 +257,15 @@ public class MainSceneTests : GameTest
 		TestGame.Run(2.5f);
 		UI_String lCountdown = TestGame.MainMenu().transform.FindChild("UI_String").GetComponent<UI_String>();
 		Assert.Equal("10", ShownDigits(lCountdown));
+		// A child menu opened and closed in it leaves the pusher and the drops stopped.
+		Transform lPusher = TestGame.Stages().GetComponentInChildren<PusherController>().transform;
+		float lZ = lPusher.position.z;
+		TestGame.Tap("Button_Help");
+		TestGame.Tap("Button_Back");
+		TestGame.DropCoinAt(240f);
+		Host.Frames(10);
+		Assert.Equal(lZ, lPusher.position.z);
+		Assert.Equal(200, PlayCoin.Get());
 		TestGame.Run(5f);
 		Assert.Equal("5", ShownDigits(lCountdown));
 

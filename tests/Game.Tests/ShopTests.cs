@@ -64,6 +64,10 @@ public class ShopTests : GameTest
 		OpenShop();
 		TestGame.Tap("Button_Buy_coin_500");
 		TestGame.Tap("No");
+		// Nor does the quit dialog's answer over the shop.
+		Host.PressKey(KeyCode.Escape);
+		Host.Frame();
+		TestGame.Tap("Yes");
 
 		Assert.False(TestGame.Menu<ELEZ_Dialog>("Dialog_Common").IsBoot());
 		Assert.Null(TestGame.Menu<ELEZ_Dialog>("Dialog_Purchase"));
@@ -124,22 +128,46 @@ public class ShopTests : GameTest
 	}
 
 	[Fact]
-	public void APendingPurchase_SurvivesARestart()
+	public void APendingPurchase_SurvivesARestart_AndIsGivenInTheMainScene()
 	{
 		TestGame.EnterMainSaved(aCoins: 200);
 		EL_PurchaseManager.ReportSucceeded("coin_500");
 		// The second result waits behind the first one's dialog, saved.
-		EL_PurchaseManager.ReportSucceeded("coin_1200");
+		EL_PurchaseManager.ReportSucceeded("powerup_get");
 		Assert.Equal(700, PlayCoin.Get());
 		Assert.Equal(1, PlayerPrefs.GetInt("Products_PurchaseCount"));
 
 		TestGame.Restart();
 		Host.Frames(5);
+		Assert.DoesNotContain("Dialog_Purchase", TestGame.OpenMenus());
+		TestGame.Tap("Button_Chapter1");
+		TestGame.RunUntilMain();
 
-		Assert.Equal(1900, PlayCoin.Get());
-		Assert.StartsWith(string.Format(GameStrings.GetString("Products_PurchaseMessage_Succeeded"), Products.GetProduct("coin_1200").Name),
+		Assert.True(Items.IsItemEffect(ItemType.GET));
+		Assert.Equal(string.Format(GameStrings.GetString("Products_PurchaseMessage_Succeeded"), Products.GetProduct("powerup_get").Name),
 			TestGame.DialogMessage("Dialog_Purchase"));
 		Assert.Equal(0, PlayerPrefs.GetInt("Products_PurchaseCount"));
+	}
+
+	[Fact]
+	public void APowerUpsTimer_WaitsOnTheTitle_AndRunsOutInTheNextGame()
+	{
+		TestGame.EnterMainSaved();
+		EL_PurchaseManager.ReportSucceeded("powerup_get");
+		Host.Frames(5);
+		TestGame.Tap("OK");
+		TestGame.Tap("Button_Title");
+		TestGame.Tap("Yes");
+		TestGame.RunUntilSceneChanged();
+
+		// One second left, on the title: it waits there.
+		Items.GetItemEffectTime()[(int)ItemType.GET] = 1f;
+		TestGame.Run(2f);
+		Assert.True(Items.IsItemEffect(ItemType.GET));
+		TestGame.Tap("Button_Chapter1");
+		TestGame.RunUntilMain();
+		TestGame.Run(1f);
+		Assert.False(Items.IsItemEffect(ItemType.GET));
 	}
 
 	[Fact]
