@@ -88,6 +88,7 @@ public class TitleTests : GameTest
 		Menu_Title lTitle = TestGame.Menu<Menu_Title>("Menu_Title");
 		Assert.NotEqual(Quaternion.identity, lTitle.SecondChapterButton.localRotation);
 		Assert.Equal(0, lTitle.NewLocator.GetChildCount());
+		Assert.False(UIButton.Tap("Button_Chapter2"));
 
 		PlayerPrefs.SetInt("IsClear", 1);
 		PlayerPrefs.SetInt("Stage1", 2);
