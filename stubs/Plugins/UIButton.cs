@@ -15,15 +15,15 @@ public class UIButton : MonoBehaviour
     private static List<UIButton> sButtons = new List<UIButton>();
 
     /// <summary>
-    /// Presses the first active UIButton named aName that faces the camera (not turned edge-on), as
-    /// a tap on it would; false when there is none.
+    /// Presses the first active UIButton named aName (or "parent/name", where names repeat) that
+    /// faces the camera (not turned edge-on), as a tap on it would; false when there is none.
     /// </summary>
     public static bool Tap(string aName)
     {
         sButtons.RemoveAll(aButton => aButton == null);
         foreach (UIButton aButton in sButtons)
         {
-            if (aButton.name == aName && aButton.gameObject.active && Mathf.Abs((aButton.transform.rotation * Vector3.forward).z) > 0.01f)
+            if ((aButton.name == aName || aButton.transform.parent?.name + "/" + aButton.name == aName) && aButton.gameObject.active && Mathf.Abs((aButton.transform.rotation * Vector3.forward).z) > 0.01f)
             {
                 aButton.Press();
                 return true;
