@@ -25,6 +25,13 @@ public static class Program
 				Host.Frame();
 				Host.SetMouse(false, 240f, 100f);
 			}
+			else if (lName == "drop")
+			{
+				// A finger held on the middle of the table's touch area for four seconds, then lifted.
+				Host.SetMouse(true, 240f, 488f);
+				Run(4);
+				Host.SetMouse(false, 240f, 488f);
+			}
 			else if (lName == "back")
 			{
 				// The phone's back key, down for one frame.
@@ -52,13 +59,13 @@ public static class Program
 	}
 
 	/// <summary>
-	/// Six seconds, then on until the scene change (if any) ends, at 60 frames a second of real
+	/// aSeconds (six by default), then on until the scene change (if any) ends, at 60 frames a second of real
 	/// time as a player runs them: some of the game's timers read the clock. A quit ends it.
 	/// </summary>
-	private static void Run()
+	private static void Run(int aSeconds = 6)
 	{
 		Stopwatch lWatch = Stopwatch.StartNew();
-		for (int i = 0; !Host.QuitCalled && (i < 60 * 6 || (i < 60 * 60 && SceneManager.IsChangeScene())); i++)
+		for (int i = 0; !Host.QuitCalled && (i < 60 * aSeconds || (i < 60 * 60 && SceneManager.IsChangeScene())); i++)
 		{
 			Host.Frame();
 			int lAhead = (int)((i + 1) * 1000 / 60 - lWatch.ElapsedMilliseconds);
