@@ -59,8 +59,9 @@ public static class Program
 	}
 
 	/// <summary>
-	/// aSeconds (six by default), then on until the scene change (if any) ends, at 60 frames a second of real
-	/// time as a player runs them: some of the game's timers read the clock. A quit ends it.
+	/// aSeconds (six by default), then on until the scene change (if any) ends, at 60 frames a
+	/// second of real time as a player runs them: some of the game's timers read the clock. A quit
+	/// ends it.
 	/// </summary>
 	private static void Run(int aSeconds = 6)
 	{
@@ -94,6 +95,7 @@ public static class Program
 		GameObject lRemover = lStage.GetComponentInChildren<RemoverController>().gameObject;
 		// The dragon is up only in its battle, where a shot coin starts at the generator's shoot point.
 		DragonController lDragon = lStage.GetComponentInChildren<DragonController>();
+		GameObject lDragonHitArea = lDragon != null ? lDragon.GetComponentInChildren<CollisionEventSender>().gameObject : null;
 		CoinGenerator lGenerator = GameObject.FindWithTag("CoinGenerator").GetComponent<CoinGenerator>();
 		Vector3 lShootPoint = lGenerator.transform.position + lGenerator.ShootCoinGeneratePoint;
 		Gimmick_Chandelier[] lChandeliers = lPools.transform.parent.GetComponentsInChildren<Gimmick_Chandelier>();
@@ -110,9 +112,9 @@ public static class Program
 					}
 				}
 				Vector3 lFromShootPoint = lCoin.transform.position - lShootPoint;
-				if (lDragon != null && Mathf.Abs(lFromShootPoint.y) + Mathf.Abs(lFromShootPoint.z) < 0.01f)
+				if (lDragonHitArea != null && Mathf.Abs(lFromShootPoint.y) + Mathf.Abs(lFromShootPoint.z) < 0.01f)
 				{
-					lDragon.GetComponentInChildren<CollisionEventSender>().gameObject.SendMessage("OnCollisionEnter", new Collision(lCollider));
+					lDragonHitArea.SendMessage("OnCollisionEnter", new Collision(lCollider));
 				}
 				else
 				{
