@@ -9,10 +9,10 @@ public class Billboard : MonoBehaviour {
   /// </summary>
   private void Update() {
     Transform target = transform;
-    Vector3 targetEuler = target.localRotation.eulerAngles;
+    Vector3 targetEuler = target.rotation.eulerAngles;
     Vector3 eulerAngles = Camera.main.transform.rotation.eulerAngles;
     if (IsNotX) { eulerAngles.x = targetEuler.x; }
     if (IsNotZ) { eulerAngles.z = targetEuler.z; }
-    target.localRotation = Quaternion.Euler(eulerAngles);
+    target.rotation = Quaternion.Euler(eulerAngles);
   }
 }

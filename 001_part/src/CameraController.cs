@@ -160,9 +160,9 @@ public class CameraController : MonoBehaviour {
 			mQuakeOffset += quake.GetOffset();
 		}
 		mQuakes.RemoveAll(IsFinishQuake);
-		// With no shake, the camera's last local offset is left as it was; the final shake frame
-		// scales the offset to zero, which is not written back.
-		if (mQuakeOffset != Vector3.zero) {
+		// The offset is written whenever it changes, so the camera returns to zero once the
+		// shakes end.
+		if (mQuakeOffset != MainCamera.localPosition) {
 			MainCamera.localPosition = mQuakeOffset;
 		}
 	}
@@ -211,8 +211,8 @@ public class CameraController : MonoBehaviour {
 				break;
 			}
 			// Amplitude fades linearly with remaining time, e.g. 1 of 4 seconds left gives a
-			// quarter of the amplitude.
-			mOffset *= mRemainingSeconds / mSeconds;
+			// quarter of the amplitude; a shake of no time has none.
+			mOffset *= (0 < mSeconds) ? mRemainingSeconds / mSeconds : 0.0f;
 			mRemainingSeconds = Mathf.Max(mRemainingSeconds - Time.deltaTime, 0);
 		}
 	}

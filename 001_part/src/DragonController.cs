@@ -128,6 +128,8 @@ public class DragonController : MonoBehaviour
 
     private void Damage()
     {
+        // Collisions still arrive after death (the component is only disabled).
+        if (!sDragonAlive) { return; }
         mIsDamage = true;
         // Each collision costs exactly 1 HP, floored at 0.
         sCurrentHP = Mathf.Max(sCurrentHP -= 1, 0);
@@ -188,8 +190,13 @@ public class DragonController : MonoBehaviour
     {
         if (!sDragonAlive) { return; }
         sDragonAlive = false;
-        // Stops Update so no further timers or breaths run.
+        // Stops Update so no further timers or breaths run; a breath under way is ended here.
         enabled = false;
+        if (mIsBreathe)
+        {
+            mIsBreathe = false;
+            EndDragonBreathe();
+        }
         mModelAnimation.CrossFade(ANIMATION_DEATH);
         // Needs a TimedStageRotation on the parent object.
         mTransform.parent.gameObject.GetComponent<TimedStageRotation>().DragonDefeat();

@@ -32,8 +32,9 @@ public class EffectTerminator : MonoBehaviour
     private void Start()
     {
         mAnimation = GetComponent<Animation>();
-        // Without an Animation only this component is removed; the object stays.
-        if (mAnimation == null) { Destroy(this); }
+        // Without an Animation only this component is removed (disabled at once, as Destroy
+        // waits for the frame's end); the object stays.
+        if (mAnimation == null) { enabled = false; Destroy(this); }
     }
 
     private void Update()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Persists all player progress to PlayerPrefs and restores it; also auto-saves every AutoSaveSpan
@@ -139,9 +140,9 @@ public class GameData : EL_Singleton<GameData>
         // A first launch with no save starts the player with 200 coins.
         PlayCoin.Set(GetInt(PREFIX_COIN, KEY_COUNT, 200));
         PlayCoin.SetTotalCoin(GetInt(PREFIX_COIN, KEY_TOTAL_COUNT, 0));
-        // The stored date is the string written by DateTime.ToString in Save; parsing uses the
-        // current culture, so it must match the culture that wrote it or Parse throws.
-        PlayCoin.Initialize(System.DateTime.Parse(GetString(PREFIX_COIN, KEY_LAST_DATE, System.DateTime.Now.ToString())));
+        // The stored date is the string written by DateTime.ToString in Save; both use the
+        // invariant culture, so a change of the device's language or region does not break it.
+        PlayCoin.Initialize(System.DateTime.Parse(GetString(PREFIX_COIN, KEY_LAST_DATE, System.DateTime.Now.ToString(CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture));
 
         PlayCoin.SetGoldIngot(GetInt(PREFIX_GOLDINGOT, KEY_COUNT, 0));
 
@@ -220,7 +221,7 @@ public class GameData : EL_Singleton<GameData>
         // holds.
         if (lLastBonusDate != null && lLastBonusDate != string.Empty)
         {
-            DailyBonuses.SetLastBonusDate(System.DateTime.Parse(lLastBonusDate));
+            DailyBonuses.SetLastBonusDate(System.DateTime.Parse(lLastBonusDate, CultureInfo.InvariantCulture));
         }
 
         DragonController.SetDragonHP(GetInt(KEY_DRAGONHP, 200));
@@ -262,7 +263,7 @@ public class GameData : EL_Singleton<GameData>
 
         SetInt(PREFIX_COIN, KEY_COUNT, PlayCoin.Get());
         SetInt(PREFIX_COIN, KEY_TOTAL_COUNT, PlayCoin.GetTotalCoin());
-        SetString(PREFIX_COIN, KEY_LAST_DATE, PlayCoin.GetPreviousHealTime().ToString());
+        SetString(PREFIX_COIN, KEY_LAST_DATE, PlayCoin.GetPreviousHealTime().ToString(CultureInfo.InvariantCulture));
 
         SetInt(PREFIX_GOLDINGOT, KEY_COUNT, PlayCoin.GetGoldIngot());
 
@@ -324,7 +325,7 @@ public class GameData : EL_Singleton<GameData>
         }
 
         // ボーナスに必要なデータの保存
-        SetString(PREFIX_DAILY_BONUS, KEY_LAST_DATE, DailyBonuses.GetLastBonusDate().ToString());
+        SetString(PREFIX_DAILY_BONUS, KEY_LAST_DATE, DailyBonuses.GetLastBonusDate().ToString(CultureInfo.InvariantCulture));
         SetInt(PREFIX_DAILY_BONUS, KEY_COUNT, DailyBonuses.GetPayableBonusCount());
         SetInt(PREFIX_DAILY_BONUS, KEY_INDEX, DailyBonuses.GetPayableBonusIndex());
 

@@ -17,6 +17,7 @@ public class GimmickAnimation_Lion : MonoBehaviour
 		if (sGimmickAnimation != null)
 		{
 			Debug.LogError( "GimmickAnimation_Lion is Singleton[" + this.name + "] is Already Exist!" );
+			enabled = false;
 			return;
 		}
 		

@@ -88,6 +88,9 @@ public class GimmickParts_GoddessSphere : MonoBehaviour
 	
 	public void UnSetSphereCode( )
 	{
+		// The fixed sphere gives way to the one the cycle is at.
+		Spheres[ mSettedCode ].gameObject.SetActiveRecursively( false );
+		Spheres[ SphereCode[ mCurrentIndex ] ].gameObject.SetActiveRecursively( true );
 		mIsStop = false;
 	}
 	

@@ -47,10 +47,9 @@ public class Gimmick_DefaultSpecialCoins : MonoBehaviour
 			mCoinGenerator.GenerateChapter2DefaultCoins( false );
 			mLastSpecialCount--;
 		}
-		else
+		else if (mLastGoddessCount <= 0)
 		{
-			// Destruction is scheduled once special coins run out, even if goddess coins remain;
-			// repeated calls only reschedule it.
+			// Destruction is scheduled once both kinds of coins have run out.
 			Destroy( this.gameObject, 1 );
 		}
 	}

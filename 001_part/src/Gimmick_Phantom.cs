@@ -62,11 +62,13 @@ public class Gimmick_Phantom : MonoBehaviour
 		ReuseObjectPool		aPool			= mCoinPoolManager.GetObjectPool(6);						// マジックナンバー 6: getのれん
 		Transform			aGiftObject		= aPool.GetReuseObject();
 		// Two gifts placed 0.6 to the left and right; GenerateGiftCount is not used here.
-		aGiftObject.position				= mGeneratePoint.position + GeneratePoint + new Vector3(0.6f, 0, 3);
+		if( aGiftObject != null )
+			aGiftObject.position			= mGeneratePoint.position + GeneratePoint + new Vector3(0.6f, 0, 3);
 		
 		aPool			= mCoinPoolManager.GetObjectPool(6);						// マジックナンバー 6: getのれん
 		aGiftObject		= aPool.GetReuseObject();
-		aGiftObject.position				= mGeneratePoint.position + GeneratePoint + new Vector3(-0.6f, 0, 3);
+		if( aGiftObject != null )
+			aGiftObject.position			= mGeneratePoint.position + GeneratePoint + new Vector3(-0.6f, 0, 3);
 		
 		if( Tutorial.IsFinish() == false )
 			GetAreaController.SetTutorialGetCoin( true );

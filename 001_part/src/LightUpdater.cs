@@ -98,8 +98,8 @@ public class LightUpdater : MonoBehaviour
         {
         	// 強制的に値を変更する
             mNextState = iNextState;
-            // This sets the values at once but leaves enabled as it was, so a running fade can
-            // overwrite them on its next frame.
+            // This sets the values at once and stops a running fade, so it cannot overwrite them.
+            enabled = false;
             mDirectionalLight.intensity = iNextState ? IntensityOn : IntensityOff;
             mDirectionalLight.color = iNextState ? ColorOn : ColorOff;
         }

@@ -36,9 +36,10 @@ public class PusherController : MonoBehaviour {
 
         sIsMovable = true;
 
-        // The cast truncates, so any value under one second also falls back to 2 seconds.
+        // The cast truncates, so any value under one second also falls back to 2 seconds, which
+        // the power-up's period is then based on too.
         if((int)MoveSeconds == 0) {
-            mMoveSeconds = 2.0f;
+            mMoveSeconds = MoveSeconds = 2.0f;
         }
     }
 

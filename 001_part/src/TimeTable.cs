@@ -62,11 +62,11 @@ public class TimeTable : MonoBehaviour
 
         // The timetable stays disabled until a chapter is started, because Update advances the
         // current chapter every frame.
+        this.enabled = false;
         if (DefaultChapter != null && DefaultChapter != string.Empty)
         {
             StartScene(DefaultChapter);
         }
-        this.enabled = false;
         sIsEnding = false;
     }
 

@@ -88,8 +88,11 @@ public class UI_PlayingStoryEffect : MonoBehaviour
             if(mAnimation.isPlaying == false)
             {
                 // The static reference is cleared before the object is destroyed, so
-                // GetCurrentEffect does not return a destroyed banner.
-                sCurrentEffect = null;
+                // GetCurrentEffect does not return a destroyed banner; a newer banner keeps it.
+                if(sCurrentEffect == this)
+                {
+                    sCurrentEffect = null;
+                }
                 Destroy(gameObject);
             }
         }

@@ -23,10 +23,14 @@ public class UI_String : MonoBehaviour
     {
         for ( int i = 0; i < Locators.Length; i++ )
         {
-            // Every locator holds ten renderers, one for each digit 0-9.
+            // Every locator holds ten renderers, one for each digit 0-9 (null where a digit
+            // prefab has no UIButton).
             for ( int j = 0; j < 10; j++ )
             {
-                mCharactersMap[i][j].enabled = false;
+                if ( mCharactersMap[i][j] != null )
+                {
+                    mCharactersMap[i][j].enabled = false;
+                }
             }
         }
     }
@@ -60,7 +64,11 @@ public class UI_String : MonoBehaviour
             char value = iString[length - 1 - i];
 
             // Each character must be a digit 0-9; int.Parse throws on anything else.
-            mCharactersMap[i][int.Parse( value.ToString() )].enabled = true;
+            Renderer character = mCharactersMap[i][int.Parse( value.ToString() )];
+            if ( character != null )
+            {
+                character.enabled = true;
+            }
         }
     }
 

@@ -34,9 +34,11 @@ public class UI_TrophyGetNameSetter : MonoBehaviour
     }
 
     /// <summary>
-    /// Frees the slot so that the next popup can be set up.
+    /// Frees the slot so that the next popup can be set up; a refused popup never held it.
     /// </summary>
     void OnDestroy() {
-        sIsSetup = false;
+        if ( this.mTrophyName != null ) {
+            sIsSetup = false;
+        }
     }
 }

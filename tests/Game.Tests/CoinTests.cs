@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -200,6 +201,16 @@ public class CoinTests : GameTest
 		float lZ = lPusher.position.z;
 		Host.Seconds(4f);
 		Assert.Equal(4f, lZ + lPusher.position.z, 2);
+
+		// A period left at 0 falls back to 2 s, doubled to 4 s by the power-up: in 2 s the stroke
+		// goes from its middle to the front and back (and does not hang the frame).
+		lPusher.GetComponent<PusherController>().MoveSeconds = 0f;
+		Transform lFallback = (Transform)UnityEngine.Object.Instantiate(lPusher);
+		lFallback.GetComponent<PusherController>().SetPowerupState(true);
+		Task<float[]> lRun = Task.Run(() => Stroke(lFallback, 2f));
+		Assert.True(lRun.Wait(30000), "the pusher hung");
+		Assert.Equal(2f, lRun.Result[0], 1);
+		Assert.Equal(4.5f, lRun.Result[1], 1);
 	}
 
 	/// <summary>The least and the greatest z of the pusher over aSeconds.</summary>

@@ -112,6 +112,18 @@ public class GimmickTests : GameTest
 		Assert.True(lPoint + new Vector3(-0.6f, 0f, 3f) == lTreasures[1].position);
 		Assert.True(lPhantom == null);
 		Assert.Equal(0, Gimmicks.GetGimmickCount(Gimmicks.PHANTOM));
+
+		// With no treasure left in the pool it leaves nothing, and still goes and frees its slot.
+		while (TestGame.Pool(CoinPoolManager.TREASURE).GetReuseObject() != null)
+		{
+		}
+		TestGame.Arrive(TestGame.TakeCoin(CoinPoolManager.PHANTOM));
+		TestGame.Run(2.5f);
+		lPhantom = TestGame.Gimmick("Gimmick_Phantom");
+		Assert.NotNull(lPhantom);
+		TestGame.Run(4f);
+		Assert.True(lPhantom == null);
+		Assert.Equal(0, Gimmicks.GetGimmickCount(Gimmicks.PHANTOM));
 	}
 
 	[Fact]
@@ -201,6 +213,15 @@ public class GimmickTests : GameTest
 		Assert.Equal(3, TestGame.ActiveCoins(CoinPoolManager.GODDESS).Count);
 		Assert.Equal(5, SpecialCoins());
 		Assert.Null(TestGame.Gimmick("Gimmick_DefaultSpecialCoins"));
+
+		// With fewer special coins than goddess coins, every goddess coin still comes.
+		Gimmick_DefaultSpecialCoins lTemplate = (Gimmick_DefaultSpecialCoins)Resources.Load("Gimmicks/Gimmick_DefaultSpecialCoins", typeof(Gimmick_DefaultSpecialCoins));
+		lTemplate.SpecialCoinCount = 0;
+		Object lOnlyGoddess = Object.Instantiate(lTemplate);
+		lTemplate.SpecialCoinCount = 5;
+		TestGame.Run(5f);
+		Assert.Equal(3 + 3, TestGame.ActiveCoins(CoinPoolManager.GODDESS).Count);
+		Assert.True(lOnlyGoddess == null);
 	}
 
 	//---- the goddess lottery
@@ -343,6 +364,12 @@ public class GimmickTests : GameTest
 
 		// Its cycle (0.4 s) moves on to the story code.
 		Assert.True(TestGame.RunUntil(() => !lSphere.Spheres[Gimmick_Goddess.SPHERE_COIN].gameObject.active, 2f));
+		Assert.Equal(new[] { "Sphere_Story" }, ShownSpheres(lSphere));
+
+		// A code set and unset again gives way to the cycle's sphere.
+		lSphere.SetSphereCode(Gimmick_Goddess.SPHERE_TREASURE);
+		lSphere.UnSetSphereCode();
+		Host.Frame();
 		Assert.Equal(new[] { "Sphere_Story" }, ShownSpheres(lSphere));
 	}
 

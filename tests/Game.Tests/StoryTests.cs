@@ -183,9 +183,14 @@ public class StoryTests : GameTest
 		EnterSaved(4, 2, 1);
 		TestGame.StoryDraw();
 		Assert.True(TestGame.RunGameUntil(() => !TestGame.Stages().IsStageMoving(), 4f));
-		CenterAngle().FindChild("DragonBody/Dragon/DragonModel/DragonHitArea").gameObject.SendMessage("OnCollisionEnter",
+		// It falls while breathing fire: the fire goes with the breath.
+		Transform lBody = CenterAngle().FindChild("DragonBody");
+		Assert.True(TestGame.RunUntil(() => lBody.FindChild("DragonFire(Clone)") != null, 12f), "no fire breath");
+		lBody.FindChild("Dragon/DragonModel/DragonHitArea").gameObject.SendMessage("OnCollisionEnter",
 			new Collision(TestGame.TakeCoin(CoinPoolManager.NORMAL).GetComponent<Collider>()));
 		Assert.False(DragonController.IsDragonAlive());
+		TestGame.Run(1f);
+		Assert.Null(lBody.FindChild("DragonFire(Clone)"));
 
 		// 3 s for its death, the turn back: 4-3 plays, then stage 5 comes.
 		Assert.True(TestGame.RunGameUntil(() => StagesManager.GetStageID() == 5, 8f));
@@ -244,6 +249,14 @@ public class StoryTests : GameTest
 		lUpdater.ChangeLightState(true, true);
 		Assert.Equal(lUpdater.IntensityOn, lLight.intensity);
 		Assert.True(Near(lUpdater.ColorOn, lLight.color));
+
+		// Forced during a fade, the forced state holds.
+		lUpdater.ChangeLightState(false);
+		Host.Frame();
+		lUpdater.ChangeLightState(true, true);
+		TestGame.RunRealSeconds(0.5f);
+		Assert.Equal(lUpdater.IntensityOn, lLight.intensity);
+		Assert.True(Near(lUpdater.ColorOn, lLight.color));
 	}
 
 	private static bool Near(Color aExpected, Color aActual)
@@ -285,12 +298,18 @@ public class StoryTests : GameTest
 		TestGame.Run(0.8f);
 		Assert.InRange(Mathf.Abs(lCamera.transform.localPosition.x), 0f, 0.5f * 0.25f);
 
+		// A shake of no time moves nothing.
+		TestGame.Run(0.3f);
+		lRig.Quake(QuakeType.RANDOM, 0.5f, 0f);
+		Host.Frame();
+		Assert.False(float.IsNaN(lCamera.transform.localPosition.x));
+
 		// The goddess's spheres turn to the camera.
 		foreach (Transform lSphere in TestGame.GoddessOrbit().GetSphereByIndex(0).Spheres)
 		{
 			if (lSphere.gameObject.active)
 			{
-				Assert.True(lCamera.transform.rotation == lSphere.localRotation);
+				Assert.True(lCamera.transform.rotation == lSphere.rotation);
 			}
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -215,6 +216,23 @@ public class TableTests : GameTest
 		Assert.Equal(2, StagesManager.GetStageID());
 		Assert.Equal(2, StagesManager.GetChapterID());
 		Assert.Equal(1, StagesManager.GetLotteryCount());
+
+		// Saved in one region's date format, it loads in another's.
+		DateTime lBonusDate = DailyBonuses.GetLastBonusDate();
+		CultureInfo lCulture = CultureInfo.CurrentCulture;
+		try
+		{
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			GameData.Save(false);
+			CultureInfo.CurrentCulture = new CultureInfo("en-US");
+			GameData.Load();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = lCulture;
+		}
+		Assert.Equal(4321, PlayCoin.Get());
+		Assert.Equal(lBonusDate.ToString(), DailyBonuses.GetLastBonusDate().ToString());
 
 		SoundManager.SetVolumeBGM(0f);
 		GameData.Reset();
