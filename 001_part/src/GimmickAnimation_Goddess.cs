@@ -18,6 +18,8 @@ public class GimmickAnimation_Goddess: MonoBehaviour {
 		// ゲーム中に存在するシングルトンのコンポーネントは１種類1個のみ禁止.
 		if (sGimmickAnimation != null) {
 			Debug.LogError("GimmickAnimation_Goddess is Singleton[" + name + "] is Already Exist!");
+			// Destroy waits for the frame's end: disabled now, its Update does not run first.
+			enabled = false;
 			Destroy(this);
 			return;
 		}
