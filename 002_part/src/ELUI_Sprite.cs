@@ -222,4 +222,12 @@ protected override void Update() {
     UpdateColors();
     UpdateUVs();
 }
+protected virtual void OnDestroy() {
+
+    // The mesh made in Awake is kept across loads, so it goes with the sprite.
+    if (Application.isPlaying) {
+
+        Destroy(mMesh);
+    }
+}
 }
