@@ -30,7 +30,7 @@ public class Game
 
     public static LayerMask GetLayerMask(params Layer[] iLayers)
     {
-        LayerMask tResult = (LayerMask)0;
+        LayerMask tResult = 0;
 
         foreach (Layer tLayer in iLayers)
         {

@@ -12,10 +12,10 @@ public class GameInitializer : MonoBehaviour
 
     private void Awake()
     {
-        Application.targetFrameRate = 60;
+        Application.targetFrameRate = Game.FPS;
 
         // Frame animations step at a fixed 1/60 s to match the 60 fps target.
-        EL_FrameAnimation.SetTimeStep(1f / 60f);
+        EL_FrameAnimation.SetTimeStep(Game.SPF);
 
         // コアシステムの登録.
         foreach (GameObject lObject in Objects)

@@ -23,7 +23,7 @@ public class Scene : EL_FSMState<Game.Scene, SceneManager> {
 	}
 
 	public sealed override void Enter() {
-		((MonoBehaviour)GetThis()).StartCoroutine(EnterProcess());
+		GetThis().StartCoroutine(EnterProcess());
 	}
 
 	public sealed override void Exit() {
@@ -31,15 +31,15 @@ public class Scene : EL_FSMState<Game.Scene, SceneManager> {
 	}
 
 	public IEnumerator EnterProcess(){
-		yield return ((MonoBehaviour)GetThis()).StartCoroutine(SceneInitialize());
+		yield return GetThis().StartCoroutine(SceneInitialize());
 		GetThis().SceneStart();
 	}
 
 	// 強制的に、シーンの破棄処理
 	IEnumerator ExitProcess(){
-		yield return ((MonoBehaviour)GetThis()).StartCoroutine(SceneTerminate());
+		yield return GetThis().StartCoroutine(SceneTerminate());
 		//状態遷移によるシーン破棄を呼び出し
-		yield return ((MonoBehaviour)GetThis()).StartCoroutine(GetThis().DestroyScene(this.GetID()));
+		yield return GetThis().StartCoroutine(GetThis().DestroyScene(this.GetID()));
 		
 		GetThis().SceneTerminate();
 	}
@@ -47,7 +47,7 @@ public class Scene : EL_FSMState<Game.Scene, SceneManager> {
 	// ロードとか
 	public override int Interrupt(int iParameter){
 		if(iParameter == INTERRUPT_LOADING_START){
-			((MonoBehaviour)GetThis()).StartCoroutine(ExitProcess());
+			GetThis().StartCoroutine(ExitProcess());
 		}
 		return 1;
 	}

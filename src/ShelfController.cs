@@ -169,7 +169,7 @@ public class ShelfController : MonoBehaviour
 			{
 				// Animation time is set from wall-clock time since the badge was created, so it
 				// keeps advancing with real time even when frames are skipped.
-				var aDelta = (DateTime.Now - (DateTime)mStartTimes[i]).TotalSeconds;
+				var aDelta = (DateTime.Now - mStartTimes[i]).TotalSeconds;
 				var aTime  = (float)aDelta;
 
 				foreach (AnimationState state in mNewAnimations[i])
@@ -181,7 +181,7 @@ public class ShelfController : MonoBehaviour
 		
 		if (mCompleteAnimation!=null)
 		{
-			var aDelta = (DateTime.Now - (DateTime)mStartTimeComplete).TotalSeconds;
+			var aDelta = (DateTime.Now - mStartTimeComplete).TotalSeconds;
 			var aTime  = (float)aDelta;
 
 			foreach (AnimationState state in mCompleteAnimation)
