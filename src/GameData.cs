@@ -181,10 +181,10 @@ public class GameData : EL_Singleton<GameData>
         StagesManager.SetStageStatus(sStageIDs, sChapterIDs, sLotteryCounts);
         
         //	アイテムデータのロードと再設定
-        float[] lItemEffectTime = new float[5];
+        float[] lItemEffectTime = new float[(int)ItemType.ITEM_TIMELIMITTYPE_MAX];
         // Five item timers are loaded here, while Save writes however many Items returns; the two
         // counts must agree or extra timers are lost.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < (int)ItemType.ITEM_TIMELIMITTYPE_MAX; i++)
         {
             string lPrefix = string.Format(PREFIX_ITEM_FORMAT, i);
             lItemEffectTime[i] = GetFloat(lPrefix, 0f);

@@ -212,18 +212,16 @@ public class Items
 		switch( iItemType )
 		{
 		case ItemType.FEVER:
-			// The slot numbers here are written out by hand, and GET and PUSH read 4 and 3. The
-			// timer writes use (int)ItemType, so these numbers must stay in step with the enum
-			// values.
-			return ( 0.0f < sItemEffectSeconds[0] );
+			// Slots are indexed by (int)ItemType, the same as the timer writes.
+			return ( 0.0f < sItemEffectSeconds[( int )ItemType.FEVER] );
 		case ItemType.PRIZE:
-			return ( 0.0f < sItemEffectSeconds[1] );
+			return ( 0.0f < sItemEffectSeconds[( int )ItemType.PRIZE] );
 		case ItemType.HEAL:
-			return ( 0.0f < sItemEffectSeconds[2] );
+			return ( 0.0f < sItemEffectSeconds[( int )ItemType.HEAL] );
 		case ItemType.GET:
-			return ( 0.0f < sItemEffectSeconds[4] );
+			return ( 0.0f < sItemEffectSeconds[( int )ItemType.GET] );
 		case ItemType.PUSH:
-			return ( 0.0f < sItemEffectSeconds[3] );
+			return ( 0.0f < sItemEffectSeconds[( int )ItemType.PUSH] );
 		}
 		return false;
 	}
@@ -239,9 +237,9 @@ public class Items
 	/// <summary>
 	/// アイテムを使う
 	/// </summary>
-	public static void UseItem( string iItemName )
+	public static void UseItem( string iItemID )
 	{
-		Item item = GetItem( iItemName );
+		Item item = GetItem( iItemID );
 		// COIN is applied instantly as coins; every other type is treated as timed, with Count
 		// used as its duration in seconds.
 		if( item.EffectType== ItemType.COIN )

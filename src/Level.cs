@@ -61,8 +61,8 @@ public class Level : EL_XMLImportSingleton<Level>
 		sExperiencePoint = 0;
 		sLevel++;
 		Trophies.CheckTrophies( TrophyType.PLAYER_LEVEL, sLevel );
-		// Each level-up grants one gimmick count of index 3.
-		Gimmicks.AddGimmickCount( 3 );
+		// Each level-up grants one level-up gimmick count.
+		Gimmicks.AddGimmickCount( Gimmicks.LEVELUP );
 	}
 	#endregion public method
 
@@ -109,7 +109,7 @@ public class Level : EL_XMLImportSingleton<Level>
 			sExperiencePoint -= GetCostExp( sLevel );
 			sLevel++;
 			Trophies.CheckTrophies( TrophyType.PLAYER_LEVEL, sLevel );
-			Gimmicks.AddGimmickCount( 3 );
+			Gimmicks.AddGimmickCount( Gimmicks.LEVELUP );
 		}
 	}
 	#endregion protected method

@@ -87,9 +87,9 @@ public class Prizes : EL_XMLImportSingleton<Prizes> {
 	public static int LotteryPrize() {
 		// Assumes prize IDs run from 1 to the list length with no gaps; otherwise GetPrize returns
 		// null.
-		int luckyPrize = Random.Range( 1, sPrizes.Length + 1 );
+		int luckyPrizeID = Random.Range( 1, sPrizes.Length + 1 );
 		
-		Prize prize = GetPrize( luckyPrize );
+		Prize prize = GetPrize( luckyPrizeID );
 		prize.AddCount(1);
 		
 		// The first time a prize is got, it is unlocked and marked as new.
@@ -102,7 +102,7 @@ public class Prizes : EL_XMLImportSingleton<Prizes> {
 		Trophies.CheckTrophies( TrophyType.PRIZE_COUNT, sPrizeGetCount );
 		Trophies.CheckTrophies( TrophyType.PRIZE_COMPLETE, 0 );
 
-		return luckyPrize;
+		return luckyPrizeID;
 	}
 
 	/// <summary>

@@ -60,9 +60,9 @@ public class Scene_Main : Scene
         yield return null;
 
 		// test
-		Transform aLoadResources = Resources.Load("Objects/LoadTestRoot", typeof(Transform)) as Transform;
+		Transform aLoadTestResource = Resources.Load("Objects/LoadTestRoot", typeof(Transform)) as Transform;
 		yield return null;
-		SceneManager.Instantiate(aLoadResources, new Vector3(0.0f, 1.1f, -5.0f), Quaternion.identity);
+		SceneManager.Instantiate(aLoadTestResource, new Vector3(0.0f, 1.1f, -5.0f), Quaternion.identity);
 		yield return null;		
 
         // メニューの表示

@@ -35,13 +35,13 @@ public class Trophies : EL_XMLImportSingleton<Trophies>
 
         Trophy[] aTrophies = new Trophy[aCount];
 
-        int aNum = 0;
+        int aIndex = 0;
         for (int i = 0; i < sTrophies.Length; ++i)
         {
             if (sTrophies[i].Type == iType)
             {
-                aTrophies[aNum] = sTrophies[i];
-                ++aNum;
+                aTrophies[aIndex] = sTrophies[i];
+                ++aIndex;
             }
         }
 
@@ -99,14 +99,14 @@ public class Trophies : EL_XMLImportSingleton<Trophies>
                 bool aIsCompleteAll = true;
                 // Prizes are grouped 8 stages by 4, with prize IDs starting at 1. Example: stage 2
                 // holds prizes 9 to 12. Index 8 is the trophy for collecting all of them.
-                for (int i = 0; i < 8; ++i)
+                for (int i = 0; i < Prizes.SERIES_MAX; ++i)
                 {
                     // Starting from "not yet unlocked" means a stage trophy that is already
                     // unlocked is never awarded again.
                     bool aIsCompleteStage = (sTypeTrophies[aTypeInt][i].IsUnlock() == false);
-                    for (int j = 0; j < 4; ++j)
+                    for (int j = 0; j < Prizes.SERIES_COUNT; ++j)
                     {
-                        Prize aPrize = Prizes.GetPrize(i * 4 + j + 1);
+                        Prize aPrize = Prizes.GetPrize(i * Prizes.SERIES_COUNT + j + 1);
                         aIsCompleteStage = aIsCompleteStage && aPrize.IsUnlock();
                         aIsCompleteAll = aIsCompleteAll && aPrize.IsUnlock();
                     }
@@ -123,12 +123,12 @@ public class Trophies : EL_XMLImportSingleton<Trophies>
                     }
                 }
                 
-                aIsCompleteAll = aIsCompleteAll && (sTypeTrophies[aTypeInt][8].IsUnlock() == false);
+                aIsCompleteAll = aIsCompleteAll && (sTypeTrophies[aTypeInt][Prizes.SERIES_MAX].IsUnlock() == false);
                 if (aIsCompleteAll)
                 {
-                    sTypeTrophies[aTypeInt][8].SetUnlock(true);
-                    sTypeTrophies[aTypeInt][8].SetNew(true);
-                    aID = sTypeTrophies[aTypeInt][8].GetID();
+                    sTypeTrophies[aTypeInt][Prizes.SERIES_MAX].SetUnlock(true);
+                    sTypeTrophies[aTypeInt][Prizes.SERIES_MAX].SetNew(true);
+                    aID = sTypeTrophies[aTypeInt][Prizes.SERIES_MAX].GetID();
                     sEffectWaitTrophies.Push(aID);
 
                     aIsGot = true;
@@ -185,8 +185,8 @@ public class Trophies : EL_XMLImportSingleton<Trophies>
 
         // There are seven trophy types, and the TrophyType values must run from 0 to 6 to match
         // the array indexes used above.
-        sTypeTrophies = new Trophy[7][];
-        for (int i = 0; i < 7; ++i)
+        sTypeTrophies = new Trophy[(int)TrophyType.MAX][];
+        for (int i = 0; i < (int)TrophyType.MAX; ++i)
         {
             sTypeTrophies[i] = GetTrophiesByType((TrophyType)i);
         }

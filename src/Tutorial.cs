@@ -20,8 +20,8 @@ public class Tutorial : MonoBehaviour
 
 	public void Boot()
     {
-        GameObject aGameObject = GameObject.FindWithTag("CoinGenerator");
-        mCoinGenerator = aGameObject.GetComponent<CoinGenerator>();
+        GameObject aCoinGeneratorObj = GameObject.FindWithTag("CoinGenerator");
+        mCoinGenerator = aCoinGeneratorObj.GetComponent<CoinGenerator>();
 
         StartCoroutine(MainProcess());
     }
