@@ -7,7 +7,7 @@ public class Dialog_Quit : ELEZ_Dialog
     /// </summary>
     public override void Terminate()
     {
-        if (GetResult() == 2)
+        if (GetResult() == UI_Manager.DIALOG_YES)
         {
             Application.Quit();
         }

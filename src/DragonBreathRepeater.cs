@@ -13,7 +13,7 @@ public class DragonBreathRepeater : MonoBehaviour
     public float FirstDelayTime = 10f;
     public float IntervalTime = 10f;
 
-    private Animation aDragonAnimation = null;
+    private Animation mDragonAnimation = null;
 
     public void StartFirstAction()
     {
@@ -29,10 +29,10 @@ public class DragonBreathRepeater : MonoBehaviour
             return;
         }
 
-        if (aDragonAnimation == null)
+        if (mDragonAnimation == null)
         {
-            aDragonAnimation = DragonLocator.GetComponentInChildren<Animation>();
-            if (aDragonAnimation == null)
+            mDragonAnimation = DragonLocator.GetComponentInChildren<Animation>();
+            if (mDragonAnimation == null)
             {
                 Invoke("ExecuteDragonBreath", IntervalTime);
                 return;
@@ -40,13 +40,13 @@ public class DragonBreathRepeater : MonoBehaviour
         }
 
         // Models without the breath clip are skipped but still polled each interval.
-        if (aDragonAnimation.GetClip("breathfire001") == null)
+        if (mDragonAnimation.GetClip("breathfire001") == null)
         {
             Invoke("ExecuteDragonBreath", IntervalTime);
             return;
         }
 
-        aDragonAnimation.CrossFade("breathfire001", 0.5f);
+        mDragonAnimation.CrossFade("breathfire001", 0.5f);
         // Returns to idle after 3 seconds.
         Invoke("ChangeDragonAnimation", 3.0f);
 
@@ -64,8 +64,8 @@ public class DragonBreathRepeater : MonoBehaviour
 
     private void ChangeDragonAnimation()
     {
-        if (aDragonAnimation == null) { return; }
-        aDragonAnimation.CrossFade("idling000", 1.0f);
+        if (mDragonAnimation == null) { return; }
+        mDragonAnimation.CrossFade("idling000", 1.0f);
     }
 
     public static void SetVerseusDragon(bool iVerseus)

@@ -100,7 +100,7 @@ public class Menu_Debug : ELEZ_Menu
 					// Up: 6 becomes 1, otherwise n+1. Down: (n+4)%6+1 gives 1 to 6, 2 to 1.
 					mCurrentScene = ( mCurrentScene % 6 ) + 1;
 
-					aStageManager.RotateToStage( 1, mCurrentScene );
+					aStageManager.RotateToStage( StagesManager.ROTATE_LEFT, mCurrentScene );
 				}
 				else if ( aCaller.name == "Down" )
 				{
@@ -109,7 +109,7 @@ public class Menu_Debug : ELEZ_Menu
 
 					mCurrentScene = ( (mCurrentScene + 4) % 6 ) + 1;
 
-					aStageManager.RotateToStage( 0, mCurrentScene );
+					aStageManager.RotateToStage( StagesManager.ROTATE_RIGHT, mCurrentScene );
 				}
 
 				return;
@@ -225,29 +225,29 @@ public class Menu_Debug : ELEZ_Menu
 			Level.__AddLevel();
 			break;
 		case "Chandelier":
-			Gimmicks.AddGimmickCount( 0 );
+			Gimmicks.AddGimmickCount( Gimmicks.CHANDELIER );
 			break;
 		case "Lion":
-			Gimmicks.AddGimmickCount( 2 );
+			Gimmicks.AddGimmickCount( Gimmicks.LION );
 			break;
 		case "Wall":
-			Gimmicks.AddGimmickCount( 1 );
+			Gimmicks.AddGimmickCount( Gimmicks.WALL );
 			break;
 		case "Phantom":
-			Gimmicks.AddGimmickCount( 5 );
+			Gimmicks.AddGimmickCount( Gimmicks.PHANTOM );
 			break;
 		case "Goddess":
-			Gimmicks.AddGimmickCount( 4 );
+			Gimmicks.AddGimmickCount( Gimmicks.GODDESS );
 			break;
 		case "Story":
 			// Story, Treasure and Coin activate a gimmick instead of adding a count.
-			Gimmicks.ActiveGimmick( 6 );
+			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_STORY );
 			break;
 		case "Treasure":
-			Gimmicks.ActiveGimmick( 7 );
+			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_TREASURE );
 			break;
 		case "Coin":
-			Gimmicks.ActiveGimmick( 8 );
+			Gimmicks.ActiveGimmick( Gimmicks.LOTTERIED_COIN );
 			break;
 		}
 	}

@@ -245,13 +245,13 @@ public class StagesManager : MonoBehaviour
         }
     }
 
-    private void StartDummyPlayerAnimation(Transform iStageStartTimeTable, bool iPreLoad)
+    private void StartDummyPlayerAnimation(Transform iSceneTransform, bool iPreLoad)
     {
-        if (iStageStartTimeTable == null)
+        if (iSceneTransform == null)
         {
             return;
         }
-        Transform aPlayerLocator = iStageStartTimeTable.FindChild("yuusya");
+        Transform aPlayerLocator = iSceneTransform.FindChild("yuusya");
         if (aPlayerLocator == null)
         {
             return;
@@ -259,7 +259,7 @@ public class StagesManager : MonoBehaviour
         if (ActerChanger.IsActorChange() && iPreLoad)
         {
             SwitchDummyCharacterChapter2(aPlayerLocator);
-            Transform aPrincessLocator = iStageStartTimeTable.FindChild("princess");
+            Transform aPrincessLocator = iSceneTransform.FindChild("princess");
             if (aPrincessLocator != null)
             {
                 SwitchDummyPrincessCharacterChapter2(aPrincessLocator);
@@ -490,8 +490,8 @@ public class StagesManager : MonoBehaviour
 
     private void OnDialogFinish(ELEZ_Dialog iDialog)
     {
-        // Only a dialog result of 2 opens the review page.
-        if (iDialog.GetResult() == 2)
+        // Only a Yes opens the review page.
+        if (iDialog.GetResult() == UI_Manager.DIALOG_YES)
         {
             Native.OpenReviews();
         }

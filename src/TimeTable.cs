@@ -141,9 +141,8 @@ public class TimeTable : MonoBehaviour
         int aCurrentStageID = StagesManager.GetStageID();
         int aCurrentChapterID = StagesManager.GetChapterID();
         string aChapterName = string.Format("{0}-{1}", aCurrentStageID, aCurrentChapterID);
-        int aChapterSerial = GetChapterIndexByName(aChapterName);
 
-        return aChapterSerial;
+        return GetChapterIndexByName(aChapterName);
     }
 
 
@@ -176,7 +175,7 @@ public class TimeTable : MonoBehaviour
                 ActType aActionType = mActs[i].ActionType;
                 // ActionVector has already been turned into a delta from the previous keyframe by
                 // StartScene, so adding the slices reproduces the authored target.
-                Vector3 aActorDestination = mActs[i].ActionVector;
+                Vector3 aActionDelta = mActs[i].ActionVector;
                 string aAnimationName = mActs[i].AnimationName;
                 switch (aActionType)
                 {
@@ -185,21 +184,21 @@ public class TimeTable : MonoBehaviour
                         // once, on the frame that reaches it.
                         if (isMomentAction)
                         {
-                            mActors[mActs[i].ActorIndex].localPosition += aActorDestination;
+                            mActors[mActs[i].ActorIndex].localPosition += aActionDelta;
                         }
                         else
                         {
-                            mActors[mActs[i].ActorIndex].localPosition += aNormalizedTime * aActorDestination;
+                            mActors[mActs[i].ActorIndex].localPosition += aNormalizedTime * aActionDelta;
                         }                        
                         break;
                     case ActType.Scale:
                         if (isMomentAction)
                         {
-                            mActors[mActs[i].ActorIndex].localScale += aActorDestination;
+                            mActors[mActs[i].ActorIndex].localScale += aActionDelta;
                         }
                         else
                         {
-                            mActors[mActs[i].ActorIndex].localScale += aNormalizedTime * aActorDestination;
+                            mActors[mActs[i].ActorIndex].localScale += aNormalizedTime * aActionDelta;
                         }
                         break;
                     case ActType.Rotate:
@@ -210,12 +209,12 @@ public class TimeTable : MonoBehaviour
                         if (isMomentAction)
                         {
                             mActors[mActs[i].ActorIndex].localRotation =
-                                Quaternion.Euler(aActorDestination + aCurrentRotation);
+                                Quaternion.Euler(aActionDelta + aCurrentRotation);
                         }
                         else
                         {
                             mActors[mActs[i].ActorIndex].localRotation =
-                                Quaternion.Euler((aNormalizedTime * aActorDestination) + aCurrentRotation);
+                                Quaternion.Euler((aNormalizedTime * aActionDelta) + aCurrentRotation);
                         }                        
                         break;
                     case ActType.Animate:
@@ -333,7 +332,7 @@ public class TimeTable : MonoBehaviour
             {
                 sIsScenePlaying = true;
                 mLastPlayActSceneIndex = GetChapterIndexByName(iName);
-                Stage.RotateToStage(1, 6);
+                Stage.RotateToStage(StagesManager.ROTATE_LEFT, DRAGON_SCENE);
                 DragonChapterManager.SetDragonChapterUI(false);
                 LightUpdater.GetInstance().ChangeLightState(false);
                 return;
@@ -382,9 +381,9 @@ public class TimeTable : MonoBehaviour
         // it is converted again.
         for (int i = 0; i < mActors.Length; i++)
         {
-            Vector3 aResult = mActors[i].localPosition;
-            Vector3 aResultVector = mActors[i].localRotation.eulerAngles;
-            Vector3 aResultScaleVector = mActors[i].localScale;
+            Vector3 aLastPosition = mActors[i].localPosition;
+            Vector3 aLastRotation = mActors[i].localRotation.eulerAngles;
+            Vector3 aLastScale = mActors[i].localScale;
             for (int j = 0; j < mActs.Length; j++)
             {
                 if (mActs[j].ActorIndex != i)
@@ -393,19 +392,19 @@ public class TimeTable : MonoBehaviour
                 switch (mActs[j].ActionType)
                 {
                     case ActType.Translate:
-                        Vector3 aTempResultVector = mActs[j].ActionVector;
-                        mActs[j].ActionVector = mActs[j].ActionVector - aResult;
-                        aResult = aTempResultVector;
+                        Vector3 aTempPositionVector = mActs[j].ActionVector;
+                        mActs[j].ActionVector = mActs[j].ActionVector - aLastPosition;
+                        aLastPosition = aTempPositionVector;
                         break;
                     case ActType.Rotate:
                         Vector3 aTempRotateVector = mActs[j].ActionVector;
-                        mActs[j].ActionVector = mActs[j].ActionVector - aResultVector;
-                        aResultVector = aTempRotateVector;                        
+                        mActs[j].ActionVector = mActs[j].ActionVector - aLastRotation;
+                        aLastRotation = aTempRotateVector;                        
                         break;
                     case ActType.Scale:
                         Vector3 aTempScaleVector = mActs[j].ActionVector;
-                        mActs[j].ActionVector = mActs[j].ActionVector - aResultScaleVector;
-                        aResultScaleVector = aTempScaleVector;
+                        mActs[j].ActionVector = mActs[j].ActionVector - aLastScale;
+                        aLastScale = aTempScaleVector;
                         break;
                 }
             }
@@ -558,7 +557,7 @@ public class TimeTable : MonoBehaviour
         else if (IsLastSceneofStage() || IsDragonScene())
         {
             int aStageIndex = StagesManager.GetStageID();
-            Stage.RotateToStage(1, aStageIndex);
+            Stage.RotateToStage(StagesManager.ROTATE_LEFT, aStageIndex);
         }
         else
         {
@@ -817,8 +816,7 @@ public class TimeTable : MonoBehaviour
         int anNextSceneIndex = (mLastPlayActSceneIndex + 1) % ActChapters.Length;
         char aCurrentStageID = ActChapters[mLastPlayActSceneIndex].ChapterName[0];
         char aNextStageID = ActChapters[anNextSceneIndex].ChapterName[0];
-        bool aResult = !(aCurrentStageID == aNextStageID);
-        return aResult;
+        return !(aCurrentStageID == aNextStageID);
     }
 
     public bool IsEndingScene()

@@ -18,8 +18,8 @@ public class TimedStageRotation : MonoBehaviour {
 
     void Start()
     {
-        GameObject lUITimeWave = GameObject.FindGameObjectWithTag("StageManager");
-        mStageManager = lUITimeWave.GetComponent<StagesManager>();
+        GameObject lStageManagerObject = GameObject.FindGameObjectWithTag("StageManager");
+        mStageManager = lStageManagerObject.GetComponent<StagesManager>();
         OnCountDownStart();        
         SecondsText.Text = TimeLimit.ToString("F3");
     }
@@ -66,7 +66,7 @@ public class TimedStageRotation : MonoBehaviour {
         mIsTimerActive = false;
         // When the countdown ends, or after dragon defeat, the stage turns to the dragon side
         // view.
-        mStageManager.RotateToStage( 0, STAGEID_DRAGON_SIDEVIEW );
+        mStageManager.RotateToStage( StagesManager.ROTATE_RIGHT, STAGEID_DRAGON_SIDEVIEW );
 
     }
 
