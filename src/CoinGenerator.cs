@@ -71,8 +71,8 @@ public class CoinGenerator : MonoBehaviour {
     // Seven slots match pool indices NORMAL through TREASURE; pools the manager lacks come back as
     // null.
     mCoinPools          = new ReuseObjectPool[7];
-    for (int iIndex = 0; iIndex <= 6; iIndex++) {
-      mCoinPools[iIndex] = mCoinPoolManager.GetObjectPool(iIndex);
+    for (int poolIndex = 0; poolIndex <= CoinPoolManager.MAX; poolIndex++) {
+      mCoinPools[poolIndex] = mCoinPoolManager.GetObjectPool(poolIndex);
     }
 
     SwitchCoinGenerateType(CoinGenerateMode.PUT);
@@ -80,7 +80,7 @@ public class CoinGenerator : MonoBehaviour {
     mSpecialCoinPowerUpLotteryArray = LotteryArray.GenerateLotteryArray(SpecialCoinPowerUpRates);
 
     // ギミック情報を取得(manager経由)
-    Gimmicks.ActiveGimmick(9 /*CoinGenerator*/);
+    Gimmicks.ActiveGimmick(Gimmicks.DEFAULT_COINS);
 
     if (!Tutorial.IsFinish()) {
       // During the tutorial, touch generation stays off until something else turns it back on.
@@ -131,8 +131,8 @@ public class CoinGenerator : MonoBehaviour {
 
   //============================================================
   void AutoRandomGenerate() {
-    PutCoin(0, 0);
-    PutCoin(0, 0);
+    PutCoin(0, CoinPoolManager.NORMAL);
+    PutCoin(0, CoinPoolManager.NORMAL);
   }
 
   // タッチ可能領域を制限するための関数
@@ -178,7 +178,7 @@ public class CoinGenerator : MonoBehaviour {
     Transform reuseCoin = mCoinPools[iCoinType].GetReuseObject();
     if (reuseCoin == null)  return;
     // Non-normal coins are dropped at a fixed Z instead of the generator's depth.
-    if (iCoinType != (int)CoinPoolManager.NORMAL) { generatePoint.z = SPECIALCOIN_GENERATE_Z; }
+    if (iCoinType != CoinPoolManager.NORMAL) { generatePoint.z = SPECIALCOIN_GENERATE_Z; }
     reuseCoin.position = generatePoint;
     reuseCoin.rotation = transform.rotation;
   }
@@ -216,7 +216,7 @@ public class CoinGenerator : MonoBehaviour {
 
   public void CoinGenerate(int iGoddessCoin, int iSpecialCoin, int iNormalCoin) {
     for (int coinIndex = 0; coinIndex < iGoddessCoin; ++coinIndex) {
-      PutCoin(0, 1);
+      PutCoin(0, CoinPoolManager.GODDESS);
       SoundManager.Play(SE.COIN_GENERATE_SPECIAL);
     }
     for (int coinIndex = 0; coinIndex < iSpecialCoin; ++coinIndex) {
@@ -225,16 +225,16 @@ public class CoinGenerator : MonoBehaviour {
         poolIndex = Random.Range(0, mSpecialCoinPowerUpLotteryArray.Length);
         // Lottery results are offset by 2 so index 0 maps to BOMB; the pools past GODDESS are the
         // special coins.
-        poolIndex = 2 + mSpecialCoinPowerUpLotteryArray[poolIndex];
+        poolIndex = CoinPoolManager.BOMB + mSpecialCoinPowerUpLotteryArray[poolIndex];
       } else {
         poolIndex = Random.Range(0, mSpecialCoinLotteryArray.Length);
-        poolIndex = 2 + mSpecialCoinLotteryArray[poolIndex];
+        poolIndex = CoinPoolManager.BOMB + mSpecialCoinLotteryArray[poolIndex];
       }
       PutCoin(0, poolIndex);
       SoundManager.Play(SE.COIN_GENERATE_SPECIAL);
     }
     for (int coinIndex = 0; coinIndex < iNormalCoin; ++coinIndex) {
-      PutCoin(0, 0);
+      PutCoin(0, CoinPoolManager.NORMAL);
       SoundManager.Play(SE.COIN_GENERATE_SPECIAL);
     }
   }
@@ -245,7 +245,7 @@ public class CoinGenerator : MonoBehaviour {
     int poolIndex = CoinPoolManager.GODDESS;
     if (!iIsGoddess) {
         // The offset of 2 also applies here; the other lottery is never used for this path.
-        poolIndex = 2 + this.mSpecialCoinLotteryArray[Random.Range(0, mSpecialCoinLotteryArray.Length)];
+        poolIndex = CoinPoolManager.BOMB + this.mSpecialCoinLotteryArray[Random.Range(0, mSpecialCoinLotteryArray.Length)];
     }
     Transform newCoin = mCoinPools[poolIndex].GetReuseObject();
     if (newCoin == null) { return; }

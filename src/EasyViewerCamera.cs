@@ -101,9 +101,9 @@ public class EasyViewerCamera : MonoBehaviour {
         move *= RotationRate;
         // Point being looked at, kept fixed so the camera orbits around it instead of spinning in
         // place.
-        var nowXYZ = mTransform.position + mTransform.rotation * (Vector3.forward * mLookAtLength);
+        var lookAtPoint = mTransform.position + mTransform.rotation * (Vector3.forward * mLookAtLength);
         mTransform.rotation = mTransform.rotation * Quaternion.Euler(-move.y, move.x, 0);
-        mTransform.position = nowXYZ + mTransform.rotation * (Vector3.back * mLookAtLength);
+        mTransform.position = lookAtPoint + mTransform.rotation * (Vector3.back * mLookAtLength);
         // Rotation already moved the camera, so the shared translation below must add nothing.
         move = Vector3.zero;
         break;

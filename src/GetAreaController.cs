@@ -139,7 +139,7 @@ public class GetAreaController : MonoBehaviour
 
         // 判定範囲を5秒
         TimeSpan lTimeSpanCount = DateTime.Now - mLastCoinGetDateTime;
-        float lCoinCount = (float)lTimeSpanCount.TotalSeconds;
+        float lElapsedSeconds = (float)lTimeSpanCount.TotalSeconds;
 
         // Refreshes the combo display only when the count changed since the previous physics step.
         if ((mCurrentGetCount != 0) && (mCurrentGetCount != mPreviousGetCount))
@@ -158,7 +158,7 @@ public class GetAreaController : MonoBehaviour
 
         // Five seconds after the first coin of a combo, the combo is paid as bonus coins and
         // reset.
-        if ((mCurrentGetCount != 0) && (CoinGetEffectInterval <= lCoinCount))
+        if ((mCurrentGetCount != 0) && (CoinGetEffectInterval <= lElapsedSeconds))
         {
             if (mMenuMain == null)
             {
@@ -289,29 +289,29 @@ public class GetAreaController : MonoBehaviour
     private void StartPrizeGetEffect()
     {
         // 女神降臨
-        Transform mPrizeGetEffect = UI_Manager.CreateUI<Transform>("UI_PrizeGet");
-        EffectTerminator mEffectTerminator = mPrizeGetEffect.GetComponent<EffectTerminator>();
+        Transform lPrizeGetEffect = UI_Manager.CreateUI<Transform>("UI_PrizeGet");
+        EffectTerminator lEffectTerminator = lPrizeGetEffect.GetComponent<EffectTerminator>();
 
         SoundManager.Play(SE.TREASUREBOX_GET);
 
         // Chains via a destroy callback: the open effect starts when this effect finishes.
-        mEffectTerminator.SetDestroyCallback(base.gameObject, "StartPrizeOpenEffect");
+        lEffectTerminator.SetDestroyCallback(base.gameObject, "StartPrizeOpenEffect");
     }
 
     private void StartPrizeOpenEffect()
     {
-        UI_PrizeGetEffect mPrizeGet;
-        EffectTerminator mEffectTerminator;
+        UI_PrizeGetEffect lPrizeGet;
+        EffectTerminator lEffectTerminator;
 
         // 抽選
         int lPrizeID = Prizes.LotteryPrize();
 
-        Transform mPrizeOpenEffect = UI_Manager.CreateUI<Transform>("UI_PrizeOpen");
-        mPrizeGet = mPrizeOpenEffect.GetComponent<UI_PrizeGetEffect>();
-        mEffectTerminator = mPrizeOpenEffect.GetComponent<EffectTerminator>();
-        mEffectTerminator.SetDestroyCallback(base.gameObject, "EndPrizeOpenEffect");
+        Transform lPrizeOpenEffect = UI_Manager.CreateUI<Transform>("UI_PrizeOpen");
+        lPrizeGet = lPrizeOpenEffect.GetComponent<UI_PrizeGetEffect>();
+        lEffectTerminator = lPrizeOpenEffect.GetComponent<EffectTerminator>();
+        lEffectTerminator.SetDestroyCallback(base.gameObject, "EndPrizeOpenEffect");
 
-        mPrizeGet.Setup(lPrizeID);
+        lPrizeGet.Setup(lPrizeID);
     }
 
     private void EndPrizeOpenEffect()
@@ -338,7 +338,7 @@ public class GetAreaController : MonoBehaviour
     {
         int lResult = iDialog.GetResult();
 
-        if (lResult == (int)UI_Manager.DIALOG_OK)
+        if (lResult == UI_Manager.DIALOG_OK)
         {
             PlayCoin.Set(0);
             PlayCoin.AddGoldIngot(COIN_NORMAL_VALUE);
@@ -384,7 +384,7 @@ public class GetAreaController : MonoBehaviour
 
     private DateTime mLastCoinGetDateTime;
 
-    private void GenerateBonusCoins(int aCoinCount)
+    private void GenerateBonusCoins(int iCoinCount)
     {
         if (mCoinGenerator == null)
         {
@@ -402,7 +402,7 @@ public class GetAreaController : MonoBehaviour
             }
         }
 
-        mCoinGenerator.BonusCoinGenerate(aCoinCount);
+        mCoinGenerator.BonusCoinGenerate(iCoinCount);
     }
 
     private void OnGameActiveChange(bool iActive)

@@ -48,14 +48,14 @@ public class GimmickParts_GoddessSphere : MonoBehaviour
 		{
 			mElapesedTime = System.DateTime.Now;
 			
-			int aExecutedCode = mCurrentIndex;
+			int aPreviousIndex = mCurrentIndex;
 			// Wraps around the pattern, e.g. with 6 codes index 5 goes back to 0.
 			mCurrentIndex = (mCurrentIndex + 1) % SphereCode.Length;
 			
 			// SphereCode values index into Spheres, so every code must be below Spheres.Length.
-			if (SphereCode[ mCurrentIndex ] != SphereCode[ aExecutedCode ])
+			if (SphereCode[ mCurrentIndex ] != SphereCode[ aPreviousIndex ])
 			{
-				Spheres[ SphereCode[ aExecutedCode ] ].gameObject.SetActiveRecursively( false );
+				Spheres[ SphereCode[ aPreviousIndex ] ].gameObject.SetActiveRecursively( false );
 				Spheres[ SphereCode[ mCurrentIndex ] ].gameObject.SetActiveRecursively( true );
 			}
 		}

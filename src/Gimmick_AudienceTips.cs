@@ -60,10 +60,10 @@ public class Gimmick_AudienceTips : MonoBehaviour
 		float aPerTheta = 2 * Mathf.PI * Random.Range( 0f, 1f );
 		// The sine keeps the angle offset within plus or minus ThetaRange degrees around 90, so
 		// coins come from an arc on the far side of the centre.
-		float aPerRadian = this.ThetaRange * Mathf.Sin( aPerTheta );
+		float aPerDegree = this.ThetaRange * Mathf.Sin( aPerTheta );
 		Vector3 aGeneratePosition = this.GenerateCenter;
-		float cosValue = this.Radius * Mathf.Cos( (aPerRadian + 90f) * Mathf.Deg2Rad );
-		float sinValue = this.Radius * Mathf.Sin( (aPerRadian * 1.6f + 90f) * Mathf.Deg2Rad );
+		float cosValue = this.Radius * Mathf.Cos( (aPerDegree + 90f) * Mathf.Deg2Rad );
+		float sinValue = this.Radius * Mathf.Sin( (aPerDegree * 1.6f + 90f) * Mathf.Deg2Rad );
 		
 		aGeneratePosition.x += cosValue;
 		aGeneratePosition.z += sinValue;

@@ -50,13 +50,13 @@ public class Gimmick_Chandelier : MonoBehaviour
 		}
 		
 		// Explosion origin is the contacting object offset by CorrectPosition.
-		Vector3 cContactPosition = iOther.transform.position + CorrectPosition;
+		Vector3 aContactPosition = iOther.transform.position + CorrectPosition;
 		
 		// Pushes every rigidbody under the coin pool root, not just nearby coins.
 		Rigidbody[] aRigidbodies = mCoinRootNode.GetComponentsInChildren<Rigidbody>();
 		foreach (Rigidbody aRigidbody in aRigidbodies)
 		{
-			aRigidbody.AddExplosionForce( Power, cContactPosition, Radius );
+			aRigidbody.AddExplosionForce( Power, aContactPosition, Radius );
 		}
 		
 		mTriggerEnterd = true;
@@ -68,7 +68,7 @@ public class Gimmick_Chandelier : MonoBehaviour
 	{
         yield return new WaitForSeconds(ChangeWaitSeconds);
 		
-		ReuseObjectPool aPool = mCoinPoolManager.GetObjectPool( 0 );
+		ReuseObjectPool aPool = mCoinPoolManager.GetObjectPool( CoinPoolManager.NORMAL );
 		int aIndex = 0;
 		// Stops early if the pool runs dry, so fewer than GenerateCoinCount coins may appear.
 		while (aIndex < GenerateCoinCount)
@@ -88,7 +88,7 @@ public class Gimmick_Chandelier : MonoBehaviour
 		}
 		
 		
-		Gimmicks.SetGimmickEeffectInActive( 0 );
+		Gimmicks.SetGimmickEeffectInActive( Gimmicks.CHANDELIER );
 		DestroyImmediate( this.gameObject );
 	}
 }

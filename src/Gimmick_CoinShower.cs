@@ -81,7 +81,7 @@ public class Gimmick_CoinShower : MonoBehaviour
 			
 			// 出力位置適用、回転適用
 			aCoin.position = mTransform.position + GeneratePosition[ index ];
-			if (GenerateCoinType == 0)
+			if (GenerateCoinType == CoinPoolManager.NORMAL)
 			{
 				aCoin.rotation = Quaternion.Euler( 15, 0, 0 );
 			}

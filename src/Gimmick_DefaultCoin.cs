@@ -39,17 +39,17 @@ public class Gimmick_DefaultCoin : Gimmick_CoinShower
 				// Row-major index, e.g. line 3 column 0 gives 18 and line 3 column 5 gives 23.
 				int aCalcIndex = line * DEFAULT_COLUMN + column;
 				
-				bool cIsIgnore = false;
+				bool aIsIgnore = false;
 				for (int list_index = 0; list_index < IgnoreGenerateIndexes.Length; list_index++)
 				{
 					if (aCalcIndex == IgnoreGenerateIndexes[ list_index ])
 					{
-						cIsIgnore = true;
+						aIsIgnore = true;
 						break;
 					}
 				}
 				
-				if (cIsIgnore)
+				if (aIsIgnore)
 				{
 					// Skipped slots still take a coin, parked at y -15 instead of the grid.
 					GeneratePosition[ aCalcIndex ] = IgnoredCoinPosition;

@@ -91,14 +91,14 @@ public class Gimmick_Goddess : MonoBehaviour
 		mElapseSeconds += (float)(System.DateTime.Now - mPreviousUpdateDateTime).TotalSeconds;
 
 		// Orbit angle in radians; a full turn takes CycleSecond seconds.
-		float aCyclePercent = 2 * Mathf.PI * (mElapseSeconds / CycleSecond);
+		float aCycleRadian = 2 * Mathf.PI * (mElapseSeconds / CycleSecond);
 		
 		for (int index = 0; index < GimmickSphereCount; index++)
 		{
 			Vector3 aNextPosition = mSpheres[ index ].localPosition;
 			// Spheres are evenly spaced, e.g. 3 spheres sit 2π/3 apart on a unit circle.
-			aNextPosition.x = Mathf.Cos( (aCyclePercent + (2 * Mathf.PI / GimmickSphereCount) * index) );
-			aNextPosition.z = Mathf.Sin( aCyclePercent + (2 * Mathf.PI / GimmickSphereCount) * index );
+			aNextPosition.x = Mathf.Cos( (aCycleRadian + (2 * Mathf.PI / GimmickSphereCount) * index) );
+			aNextPosition.z = Mathf.Sin( aCycleRadian + (2 * Mathf.PI / GimmickSphereCount) * index );
 
 			if (mState != NONE)
 			{

@@ -117,17 +117,17 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			StartCoroutine( StartRandamizeEffect() );
 			break;
 		case STATE_EFFECT:
-			System.TimeSpan	aDiff2			= System.DateTime.Now - mAnimationEndTime;
-			float			aAnimationTime2	= (float)aDiff2.TotalSeconds;
+			System.TimeSpan	aEffectDiff		= System.DateTime.Now - mAnimationEndTime;
+			float			aEffectTime		= (float)aEffectDiff.TotalSeconds;
 			
 			// The effect is shown once, EffectStartTime seconds after the spin ends, and the
 			// spheres start lowering EffectWaitTime seconds after it.
-			if( ( mEffectDisplayed == false ) && ( EffectStartTime <= aAnimationTime2 ) ){
+			if( ( mEffectDisplayed == false ) && ( EffectStartTime <= aEffectTime ) ){
 				SetEffectDisplay( mLotteryResult );
 				mEffectDisplayed = true;
 			}
 			
-			if( EffectWaitTime <= aAnimationTime2 ){
+			if( EffectWaitTime <= aEffectTime ){
 				mAnimationEndTime	= System.DateTime.Now;
 				
 				mState				= STATE_ANIMATE_INVERSE;
@@ -135,12 +135,12 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			}
 			break;
 		case STATE_ANIMATE_INVERSE:
-			System.TimeSpan	aDiff3			= System.DateTime.Now - mAnimationEndTime;
-			float			aAnimationTime3	= (float)aDiff3.TotalSeconds;
+			System.TimeSpan	aInverseDiff	= System.DateTime.Now - mAnimationEndTime;
+			float			aInverseTime	= (float)aInverseDiff.TotalSeconds;
 			
 			// The reversed clips need the same duration as the forward ones, so mAnimationSeconds
 			// is reused.
-			if( mAnimationSeconds <= aAnimationTime3 ){
+			if( mAnimationSeconds <= aInverseTime ){
 				StopSphereAnimation();
 				
 				SwitchSphereAxis( false );
@@ -175,8 +175,8 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		mEffectDisplayed	= false;
 		
 		if( sStagesManager == null ){
-			GameObject	aObject2	= GameObject.FindGameObjectWithTag( "StageManager" );
-			sStagesManager			= aObject2.GetComponent<StagesManager>();
+			GameObject	aStageObj	= GameObject.FindGameObjectWithTag( "StageManager" );
+			sStagesManager			= aStageObj.GetComponent<StagesManager>();
 		}
 		
 		enabled			= true;
@@ -261,7 +261,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		
 		GimmickParts_GoddessSphere	aSphere;
 		
-		if( iLotteryResult == 0 )
+		if( iLotteryResult == Gimmick_Goddess.SPHERE_NONE )
 		{
 			int[]	aCodes	= new int[ aLength ];
 			
@@ -287,8 +287,8 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 				aSphere.SetSphereCode( ( aCodes[0] + 1 ) % aLength );
 			}
 		}else{
-			// Result 4 is drawn with code 0, the same as StartRandamizeEffect does.
-			if( iLotteryResult == 4 ){
+			// The special result is drawn with code 0, the same as StartRandamizeEffect does.
+			if( iLotteryResult == Gimmick_Goddess.SPHERE_SPCEIAL ){
 				iLotteryResult	= 0;
 			}
 			
@@ -313,14 +313,14 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 		ExecuteLottery();
 		
 		// Sphere codes range over 0..3.
-		int aSphereCount = 4;
-		bool aIsHit = ( mLotteryResult != 0 );
-		int aSphereCode = ( aIsHit && mLotteryResult == 4 ) ? 0 : mLotteryResult;
+		int aSphereCodeCount = 4;
+		bool aIsHit = ( mLotteryResult != Gimmick_Goddess.SPHERE_NONE );
+		int aSphereCode = ( aIsHit && mLotteryResult == Gimmick_Goddess.SPHERE_SPCEIAL ) ? 0 : mLotteryResult;
 		
 		int[] aSphereColors = new int[3];
 		for( int i = 0; i < 3; ++i ) {
-			GimmickParts_GoddessSphere aFirstSphere = mGoddessSphere.GetSphereByIndex( i );
-			aSphereColors[i] = aFirstSphere.GetCurrentSpehereCode();
+			GimmickParts_GoddessSphere aSphere = mGoddessSphere.GetSphereByIndex( i );
+			aSphereColors[i] = aSphere.GetCurrentSpehereCode();
 		}
 		
 		for (int i = 0; i < RANDOM_SPHERE_COUNT; i++)
@@ -330,21 +330,21 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			// Each sphere keeps spinning until its stop tick; sphere 0 stops first and sphere 2
 			// last.
 			if( i < STOP_SPHERE_3) {
-				aSphereColors[2] = Random.Range( 0, aSphereCount );
+				aSphereColors[2] = Random.Range( 0, aSphereCodeCount );
 				
 				GimmickParts_GoddessSphere aSphere3		= mGoddessSphere.GetSphereByIndex( 2 );
 				aSphere3.SetSphereCode( aSphereColors[2] );
 			}
 			
 			if( i < STOP_SPHERE_2 ) {
-				aSphereColors[1] = Random.Range( 0, aSphereCount );
+				aSphereColors[1] = Random.Range( 0, aSphereCodeCount );
 				
 				GimmickParts_GoddessSphere aSphere2		= mGoddessSphere.GetSphereByIndex( 1 );
 				aSphere2.SetSphereCode( aSphereColors[1] );
 			}
 			
 			if( i < STOP_SPHERE_1 ) {
-				aSphereColors[0] = Random.Range( 0, aSphereCount );
+				aSphereColors[0] = Random.Range( 0, aSphereCodeCount );
 				
 				GimmickParts_GoddessSphere aSphere1		= mGoddessSphere.GetSphereByIndex( 0 );
 				aSphere1.SetSphereCode( aSphereColors[0] );
@@ -354,7 +354,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 				
 				// On a miss the last sphere takes a code one past sphere 1, so the three codes can
 				// never all match.
-				int aNotHitCode = ( mGoddessSphere.GetSphereByIndex( 1 ).GetCurrentSpehereCode() + 1 ) % aSphereCount;
+				int aNotHitCode = ( mGoddessSphere.GetSphereByIndex( 1 ).GetCurrentSpehereCode() + 1 ) % aSphereCodeCount;
 				
 				GimmickParts_GoddessSphere aSphere3		= mGoddessSphere.GetSphereByIndex( 2 );
 				aSphere3.SetSphereCode( aIsHit? aSphereCode: aNotHitCode );
@@ -365,7 +365,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			if( i == STOP_SPHERE_2 ) {
 				
 				GimmickParts_GoddessSphere aSphere2		= mGoddessSphere.GetSphereByIndex( 1 );
-				aSphere2.SetSphereCode( aIsHit? aSphereCode: Random.Range( 0, aSphereCount ) );
+				aSphere2.SetSphereCode( aIsHit? aSphereCode: Random.Range( 0, aSphereCodeCount ) );
 				
 				SoundManager.Play( SE.COIN_COLLISION );
 			}
@@ -373,7 +373,7 @@ public class Gimmick_GoddessTrigger : MonoBehaviour
 			if( i == STOP_SPHERE_1 ) {
 				
 				GimmickParts_GoddessSphere aSphere1		= mGoddessSphere.GetSphereByIndex( 0 );
-				aSphere1.SetSphereCode( aIsHit? aSphereCode: Random.Range( 0, aSphereCount ) );
+				aSphere1.SetSphereCode( aIsHit? aSphereCode: Random.Range( 0, aSphereCodeCount ) );
 				
 				SoundManager.Play( SE.COIN_COLLISION );
 			}

@@ -30,8 +30,8 @@ public class Gimmick_Lion : MonoBehaviour
 		// below 0 and the end check never matches.
 		mGenerateLastCount			= GenerateCoinFrameByFixedUpdate;
 		
-		CoinPoolManager mCoinPoolManager	= GameObject.FindGameObjectWithTag( "CoinPoolManager" ).GetComponent< CoinPoolManager >();
-		mNormalCoinPool						= mCoinPoolManager.GetObjectPool( 0 );
+		CoinPoolManager aCoinPoolManager	= GameObject.FindGameObjectWithTag( "CoinPoolManager" ).GetComponent< CoinPoolManager >();
+		mNormalCoinPool						= aCoinPoolManager.GetObjectPool( CoinPoolManager.NORMAL );
 		
 		// disable self to display the effect.
 		enabled						= false;

@@ -59,13 +59,13 @@ public class Gimmick_Phantom : MonoBehaviour
 	{
 		yield return new WaitForSeconds(GenerateWait);
 		
-		ReuseObjectPool		aPool			= mCoinPoolManager.GetObjectPool(6);						// マジックナンバー 6: getのれん
+		ReuseObjectPool		aPool			= mCoinPoolManager.GetObjectPool(CoinPoolManager.TREASURE);	// getのれん
 		Transform			aGiftObject		= aPool.GetReuseObject();
 		// Two gifts placed 0.6 to the left and right; GenerateGiftCount is not used here.
 		if( aGiftObject != null )
 			aGiftObject.position			= mGeneratePoint.position + GeneratePoint + new Vector3(0.6f, 0, 3);
 		
-		aPool			= mCoinPoolManager.GetObjectPool(6);						// マジックナンバー 6: getのれん
+		aPool			= mCoinPoolManager.GetObjectPool(CoinPoolManager.TREASURE);	// getのれん
 		aGiftObject		= aPool.GetReuseObject();
 		if( aGiftObject != null )
 			aGiftObject.position			= mGeneratePoint.position + GeneratePoint + new Vector3(-0.6f, 0, 3);

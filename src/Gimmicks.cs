@@ -131,27 +131,27 @@ public class Gimmicks : MonoBehaviour
 	}
 	
 	void InstantiateGoddess(){
-		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[4] );
+		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[GODDESS] );
 		aGimmick.parent			= sTransform;
 		
-		sGimmickEffectActives[4] = false;
+		sGimmickEffectActives[GODDESS] = false;
 	}
 	
 	void InstantiateLevelUp(){
-		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[3] );
+		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[LEVELUP] );
 		aGimmick.parent			= sTransform;
 		
-		sGimmickEffectActives[3] = false;
+		sGimmickEffectActives[LEVELUP] = false;
 	}
 	
 	void InstantiateRedBonus(){
-		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[7] );
+		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[LOTTERIED_TREASURE] );
 		aGimmick.parent			= sTransform;
 
 	}
 	
 	void InstantiateBlueBonus(){
-		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[8] );
+		Transform	aGimmick	= ( Transform )Instantiate( sGimmickResources[LOTTERIED_COIN] );
 		aGimmick.parent			= sTransform;
 
 	}

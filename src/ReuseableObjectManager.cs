@@ -84,10 +84,10 @@ public class ReuseableObjectManager : MonoBehaviour {
 
             iObject.active = false;
 
-            Transform newTransform = iObject.transform;
-            newTransform.localPosition = Vector3.zero;
-            newTransform.localRotation = Quaternion.identity;
-            newTransform.localScale    = Vector3.one;
+            Transform objectTransform = iObject.transform;
+            objectTransform.localPosition = Vector3.zero;
+            objectTransform.localRotation = Quaternion.identity;
+            objectTransform.localScale    = Vector3.one;
 
             Rigidbody rigidbody = iObject.rigidbody;
             if( rigidbody != null ) {
