@@ -35,8 +35,7 @@ public class Menu_Achievement : ELEZ_Menu
 	
 	public override void OnButtonPressed( ELEZ_ButtonAction iButton )
 	{
-		string name = iButton.name;
-		if( name == "Button_Back" )
+		if( iButton.name == "Button_Back" )
 		{
 			// Terminate happens first, and the base handler still runs afterwards.
 			Terminate();

@@ -71,19 +71,18 @@ public class Menu_DebugRender : ELEZ_Menu
             //フレーム検査
 
             //最短フレーム時間
-            double time = 60.0;
+            double min = 60.0;
             //最長フレーム時間
             double max = 0.0;
             //フレーム時間合計
-            double min = 0.0;
+            double total = 0.0;
 
-            // Here "time" tracks the shortest frame, "max" the longest, and "min" the running sum,
-            // whatever the comments say.
+            // Here "min" tracks the shortest frame, "max" the longest, and "total" the running sum.
             for (int i = 0; i < UpdateFrameSpan; i++)
             {
-                if (mElapsedTimes[i] < time)
+                if (mElapsedTimes[i] < min)
                 {
-                    time = mElapsedTimes[i];
+                    min = mElapsedTimes[i];
                 }
 
                 if(mElapsedTimes[i] > max)
@@ -91,12 +90,12 @@ public class Menu_DebugRender : ELEZ_Menu
                     max = mElapsedTimes[i];
                 }
 
-                min += mElapsedTimes[i];
+                total += mElapsedTimes[i];
             }
 
             if (FPSAverage != null)
             {
-                FPSAverage.Text = GetFPSString((float)min / UpdateFrameSpan);
+                FPSAverage.Text = GetFPSString((float)total / UpdateFrameSpan);
             }
 
             if (FPSMin != null)
@@ -108,7 +107,7 @@ public class Menu_DebugRender : ELEZ_Menu
 
             if (FPSMax != null)
             {
-                FPSMax.Text = GetFPSString((float)time);
+                FPSMax.Text = GetFPSString((float)min);
             }
 
             //フレーム数をリセットする

@@ -294,8 +294,8 @@ public class Menu_Main : ELEZ_Menu
     private void OnDialogFinish(ELEZ_Dialog iDialog)
     {
         int aResult = iDialog.GetResult();
-        // Only result 2 returns to title; other results leave the game running.
-        if (aResult == 2)
+        // Only Yes returns to title; other results leave the game running.
+        if (aResult == UI_Manager.DIALOG_YES)
         {
             //　エフェクトを全て削除する
             UI_Manager.CleanEffectUI();
@@ -466,8 +466,8 @@ public class Menu_Main : ELEZ_Menu
         }
 
         //　抽選ギミック所持数を取得する
-        int lotteryCount = Gimmicks.GetGimmickCount(4);
-        // Gimmick 4 supplies the lottery count; icons below that count are lit.
+        int lotteryCount = Gimmicks.GetGimmickCount(Gimmicks.GODDESS);
+        // The goddess gimmick supplies the lottery count; icons below that count are lit.
         if (lotteryCount != mCurrentLotteryCount)
         {
             //　抽選券所持数を更新する
@@ -550,13 +550,13 @@ public class Menu_Main : ELEZ_Menu
             //　チュートリアル点滅エフェクトを表示する
             mTapHereEffect = UI_Manager.CreateUI<Transform>(TapHereEffectLocator, "UI_TapHere");
             // The effect is parented to this menu after creation at the locator, and its button
-            // gets a GARRILIX_Button so presses reach OnButtonPressed.
+            // gets an ELEZ_Button so presses reach OnButtonPressed.
             mTapHereEffect.parent = transform;
             mTapHereEffect.localPosition = Vector3.zero;
 
             //　点滅エフェクトのボタンスクリプトを設定する
-            UIButton objButton = mTapHereEffect.GetComponentInChildren<UIButton>();
-            objButton.gameObject.AddComponent<ELEZ_Button>().Setup();
+            UIButton tapHereButton = mTapHereEffect.GetComponentInChildren<UIButton>();
+            tapHereButton.gameObject.AddComponent<ELEZ_Button>().Setup();
 
             //　コイン生成を停止する
             CoinGenerator.SetCanCoinGenerate(false);
@@ -677,7 +677,7 @@ public class Menu_Main : ELEZ_Menu
         if (GameData.IsClear() && ActerChanger.IsActorChange())
         {
             //　講習機をアクティブにする
-            Gimmicks.ActiveGimmick(13);
+            Gimmicks.ActiveGimmick(Gimmicks.START_CHAPTER2DEFAULT);
         }
     }
 

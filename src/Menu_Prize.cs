@@ -41,7 +41,7 @@ public class Menu_Prize : ELEZ_Menu {
 
             // With 24 prizes this gives 3 pages, yet the clamp allows index 3, so PageIcons needs
             // one more entry than pageCount.
-            int pageCount = Prizes.GetPrizes().Length / 4 / 2;
+            int pageCount = Prizes.GetPrizes().Length / Prizes.SERIES_COUNT / 2;
             //　ページ数を更新する
             mCurrentPage = Mathf.Clamp(UpperShelfs.GetScrollIndex(), 0, pageCount);
 
@@ -62,7 +62,7 @@ public class Menu_Prize : ELEZ_Menu {
 
         // Shelves are numbered from 1; odd ones go to the upper list, even to the lower, and any
         // partial set of four is dropped.
-        int shelfCount = Prizes.GetPrizes().Length / 4;
+        int shelfCount = Prizes.GetPrizes().Length / Prizes.SERIES_COUNT;
         for (int loop = 1; loop <= shelfCount; loop++)
         {
             //　棚アイテムリソースを生成する
@@ -120,7 +120,7 @@ public class Menu_Prize : ELEZ_Menu {
     protected override void OnBootFinish()
     {
         //　ページ一覧を通過し
-        int pageCount = Prizes.GetPrizes().Length / 4 / 2;
+        int pageCount = Prizes.GetPrizes().Length / Prizes.SERIES_COUNT / 2;
         for (int i = 0; i < pageCount; i++)
         {
             //　オンオフ切り替えスクリプトに通常状態を設定する
@@ -156,17 +156,17 @@ public class Menu_Prize : ELEZ_Menu {
             //　コールしたボタンを取得する
             ELEZ_ButtonAction caller = shelfItem.GetCaller();
             //　コールされたボタン名を取得する
-            string text = caller.name;
+            string callerName = caller.name;
             //　棚番号を取得する
             int shelfID = int.Parse(shelfItem.name.Replace("MenuPart_ShelfItem_", string.Empty));
 
             // 所持数ボタンである場合
-            if (text.StartsWith("HaveCount"))
+            if (callerName.StartsWith("HaveCount"))
             {
                 //　賞品番号を取得する
-                int prizeID = int.Parse(text.Replace("HaveCount_", string.Empty));
+                int slotID = int.Parse(callerName.Replace("HaveCount_", string.Empty));
                 // Prize IDs are 1-based, four per shelf: shelf 2, slot 3 gives 7.
-                int infoID = ((shelfID - 1) * 4) + prizeID;
+                int infoID = ((shelfID - 1) * Prizes.SERIES_COUNT) + slotID;
 
                 //　賞品情報を取得する
                 Prize prize = Prizes.GetPrize(infoID);
@@ -182,19 +182,19 @@ public class Menu_Prize : ELEZ_Menu {
                 UI_Manager.BootChildMenu(this, "Menu_PrizeSellDialog");
             }
             //　セット付け料金ボタンである場合
-            else if (text.StartsWith("BundlePrice"))
+            else if (callerName.StartsWith("BundlePrice"))
             {
                 //　セット付け料金番号を取得する
-                int priceID = int.Parse(text.Replace("BundlePrice_", string.Empty));
+                int priceID = int.Parse(callerName.Replace("BundlePrice_", string.Empty));
                 // Bundle price N uses BUNDLE_COUNTS[N-1]; every one of the shelf's four prizes
                 // must be held at least that many times.
-                int publishCount = Prizes.BUNDLE_COUNTS[priceID - 1];
+                int bundleCount = Prizes.BUNDLE_COUNTS[priceID - 1];
 
-                int startID = ((shelfID - 1) * 4) + 1;
-                for (int i = 0; i < 4; i++)
+                int startID = ((shelfID - 1) * Prizes.SERIES_COUNT) + 1;
+                for (int i = 0; i < Prizes.SERIES_COUNT; i++)
                 {
                     Prize prizeInfo = Prizes.GetPrize(i + startID);
-                    if (prizeInfo.GetCount() < publishCount)
+                    if (prizeInfo.GetCount() < bundleCount)
                     {
                         //　メニューを返す
                         return;
@@ -206,10 +206,10 @@ public class Menu_Prize : ELEZ_Menu {
                 UI_Manager.BootChildMenu(this, "Menu_PrizeSeriesSellDialog");
             }
             // 賞品画像ボタンである場合
-            else if (text.StartsWith("PrizeImageSmall"))
+            else if (callerName.StartsWith("PrizeImageSmall"))
             {
                 //　賞品番号を取得する
-                int prizeID = int.Parse(text.Replace("PrizeImageSmall_", string.Empty).Replace("(Clone)", string.Empty));
+                int prizeID = int.Parse(callerName.Replace("PrizeImageSmall_", string.Empty).Replace("(Clone)", string.Empty));
 
                 //　賞品情報を取得する
                 Prize prize = Prizes.GetPrize(prizeID);

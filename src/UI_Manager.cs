@@ -338,14 +338,14 @@ public class UI_Manager : EL_Singleton<UI_Manager>
         aInstance.localRotation = aResource.localRotation;
         aInstance.localScale = aResource.localScale;
 
-        float aResolution = sTransform.localScale.x;
+        float aScaleX = sTransform.localScale.x;
         Component[] aComponents = aInstance.GetComponentsInChildren<Component>();
         foreach(Component aComponent in aComponents)
         {
             UI_IBase aUI_IBase = aComponent as UI_IBase;
             if(aUI_IBase != null)
             {
-                aUI_IBase.OnResolutionAdjustment(aResolution);
+                aUI_IBase.OnResolutionAdjustment(aScaleX);
             }
         }
 

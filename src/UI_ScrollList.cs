@@ -62,9 +62,9 @@ public class UI_ScrollList : UI_Scroll
         return mItems;
     }
 
-    public UI_ScrollListItem GetItem( int aIndex )
+    public UI_ScrollListItem GetItem( int iIndex )
     {
-        return mItems[aIndex];
+        return mItems[iIndex];
     }
 
     /// <summary>

@@ -39,14 +39,14 @@ public class UI_ScrollListItem : MonoBehaviour
 
     private void SetupAnimation()
     {
-        string name = mAnimation.clip.name;
+        string clipName = mAnimation.clip.name;
 
         // Plays the clip once and freezes it; later calls reuse the state while the clip is still
         // playing.
-        if ( !mAnimation.IsPlaying( name ) )
+        if ( !mAnimation.IsPlaying( clipName ) )
         {
-            mAnimation.Play( name );
-            mState = mAnimation[name];
+            mAnimation.Play( clipName );
+            mState = mAnimation[clipName];
             mState.speed = 0.0f;
         }
     }
